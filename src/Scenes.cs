@@ -164,6 +164,7 @@ public static class Scenes
         GameObject banner = Obj("PromoBanner", canvas);
         banner.AddComponent<HorizontalScrollSnap>();
         PromoBannerManager promo = banner.AddComponent<PromoBannerManager>();
+        Host.LeaveNull(promo, "hsn");
         for (int i = 1; i <= 3; i++)
         {
             GameObject page = Obj("Banner" + i, banner.transform);
@@ -527,6 +528,9 @@ public static class Scenes
         manager.coinBox = Obj("coinBox", manager.giftPanel.transform).transform;
         manager.bonusCoinObject = Obj("bonusCoinObject", manager.completePanel.transform);
         manager.bonusCoinText = Label("bonusCoinText", manager.bonusCoinObject.transform);
+        GameObject next = Obj("ButtonNext", manager.completePanel.transform);
+        next.AddComponent<Button>();
+        next.AddComponent<ButtonScript>();
         manager.completeSpineAnimation = Character("completeSpineAnimation", manager.completePanel.transform).AddComponent<SolmeLioSpine>();
         manager.confettiSpineAnimation = Character("confettiSpineAnimation", manager.completePanel.transform).AddComponent<SolmeLioSpine>();
 

@@ -361,7 +361,7 @@ namespace UnityEngine
             JObject json = new JObject();
             foreach (KeyValuePair<string, object> pair in values)
             {
-                if (pair.Value is float f) json[pair.Key] = new JValue((double)f) ;
+                if (pair.Value is float f) json[pair.Key] = new JValue(double.Parse(f.ToString("R", CultureInfo.InvariantCulture), CultureInfo.InvariantCulture));
                 else json[pair.Key] = JToken.FromObject(pair.Value);
             }
             File.WriteAllText(FilePath, json.ToString(Formatting.Indented));

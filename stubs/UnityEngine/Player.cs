@@ -57,7 +57,14 @@ namespace UnityEngine
                     Host.Quit();
                     return true;
             }
-            return Call(words);
+            if (line.StartsWith("@\""))
+            {
+                int end = line.IndexOf('"', 2);
+                if (end < 0) return Fail("@\" needs its closing quote");
+                List<string> rest = Split(line.Substring(end + 1));
+                return Call(rest, line.Substring(2, end - 2));
+            }
+            return Call(words, null);
         }
 
         static bool Fail(string message)
@@ -94,24 +101,14 @@ namespace UnityEngine
             return words;
         }
 
-        static bool Call(List<string> words)
+        static bool Call(List<string> words, string targetText)
         {
-            string targetName = null, targetText = null;
+            string targetName = null;
             int i = 0;
             if (words[0].StartsWith("@"))
             {
-                bool byText = words[0].Length == 1;
-                if (byText)
-                {
-                    if (words.Count < 2) return Fail("@ needs a name or a \"text\"");
-                    targetText = words[1];
-                    i = 2;
-                }
-                else
-                {
-                    targetName = words[0].Substring(1);
-                    i = 1;
-                }
+                targetName = words[0].Substring(1);
+                i = 1;
             }
             if (i >= words.Count) return Fail("missing Type.Method");
             string[] call = words[i].Split('.');
