@@ -32,6 +32,11 @@ public class FacebookAds : MonoBehaviour {
 		DontDestroyOnLoad (gameObject);
 
 		print ("load facebook " + GlobalScript.Instance.isFacebookAdsLoaded);
+		if (!GlobalScript.Instance.adFree) {
+			LoadBanner ();
+		}
+		LoadInterstitial ();
+		LoadRewardedVideo ();
 	}
 	
 	public void LoadBanner() {
