@@ -57,6 +57,7 @@ public sealed class GameRun : IDisposable
     {
         for (float t = 0; t < limit && Scene != scene; t += 0.5f) Host.Wait(0.5f);
         Assert.Equal(scene, Scene);
+        Host.Wait(0.1f);
     }
 
     public T Get<T>() where T : Component
@@ -64,6 +65,12 @@ public sealed class GameRun : IDisposable
         T found = Host.roots.SelectMany(r => r.GetComponentsInChildren<T>()).FirstOrDefault();
         Assert.NotNull(found);
         return found;
+    }
+
+    /// <summary>The active components of a type, in scene order.</summary>
+    public T[] All<T>() where T : Component
+    {
+        return Host.SceneRoots().Where(r => r.activeInHierarchy).SelectMany(r => r.GetComponentsInChildren<T>()).ToArray();
     }
 
     public string Show()
