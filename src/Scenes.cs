@@ -99,18 +99,9 @@ public static class Scenes
         Transform canvas = Canvas();
         Header(canvas, null, false);
 
-        GameObject scroll = Obj("ScrollView", canvas);
-        ScrollRect scrollRect = scroll.AddComponent<ScrollRect>();
-        CategoryManager categories = Obj("Categories", scroll.transform).AddComponent<CategoryManager>();
-        categories.scrollRect = scrollRect;
-        categories.categoryObject = CategorySection();
-        categories.eventObject = CategorySection();
-
-        GameObject timeTrialEntry = Obj("TimeTrialEntry", canvas);
-        timeTrialEntry.AddComponent<Button>();
-        Label("title", timeTrialEntry.transform, "Tantangan");
-        categories.timeTrialLock = Obj("lock", timeTrialEntry.transform);
-        categories.timeTrialNotif = Obj("notif", timeTrialEntry.transform);
+        // Panels and the wardrobe set their Instance in Start, so they come before the scripts
+        // whose Start reaches them.
+        AddWardrobe(canvas);
 
         ChallengeNotifPanel challengeNotif = Obj("ChallengeNotifPanel", canvas).AddComponent<ChallengeNotifPanel>();
         challengeNotif.notifPanel = Panel("notifPanel", challengeNotif.transform);
@@ -146,7 +137,6 @@ public static class Scenes
         AddVideoAds(canvas, true);
         AddRewardPanel(canvas);
         AddRatePanel(canvas);
-        AddWardrobe(canvas);
         AddCoinWarning(canvas);
         AddInfoConvert(canvas);
         AddIap(canvas);
@@ -189,12 +179,31 @@ public static class Scenes
         pulsa.notifPanel = Panel("notifPanel", pulsa.transform);
 
         Obj("Links", canvas).AddComponent<ButtonScript>();
+
+        GameObject scroll = Obj("ScrollView", canvas);
+        ScrollRect scrollRect = scroll.AddComponent<ScrollRect>();
+        CategoryManager categories = Obj("Categories", scroll.transform).AddComponent<CategoryManager>();
+        categories.scrollRect = scrollRect;
+        categories.categoryObject = CategorySection();
+        categories.eventObject = CategorySection();
+
+        GameObject timeTrialEntry = Obj("TimeTrialEntry", canvas);
+        timeTrialEntry.AddComponent<Button>();
+        Label("title", timeTrialEntry.transform, "Tantangan");
+        categories.timeTrialLock = Obj("lock", timeTrialEntry.transform);
+        categories.timeTrialNotif = Obj("notif", timeTrialEntry.transform);
     }
 
     static void SelectLevel()
     {
         Transform canvas = Canvas();
         Header(canvas, "Home");
+        AddWardrobe(canvas);
+        AddRatePanel(canvas);
+        AddRewardPanel(canvas);
+        AddCoinWarning(canvas);
+        AddInfoConvert(canvas);
+        AddTimeTrialPanel(canvas);
 
         LevelManager levels = Obj("LevelManager", canvas).AddComponent<LevelManager>();
         levels.textProgress = Label("textProgress", levels.transform, "0");
@@ -218,19 +227,19 @@ public static class Scenes
         gift.rewardObjects[0].rewardText = Label("amount", gift.rewardObjects[0].rewardObject.transform);
         gift.rewardObjects[0].rewardObject.SetActive(false);
         gift.coinObject = Hidden("coinObject", gift.transform);
-
-        AddRatePanel(canvas);
-        AddRewardPanel(canvas);
-        AddWardrobe(canvas);
-        AddCoinWarning(canvas);
-        AddInfoConvert(canvas);
-        AddTimeTrialPanel(canvas);
     }
 
     static void SelectLevelTimeTrial()
     {
         Transform canvas = Canvas();
         Header(canvas, "Home");
+        AddWardrobe(canvas);
+        AddCoinWarning(canvas);
+        AddInfoConvert(canvas);
+        AddIap(canvas);
+        AddTimeTrialPanel(canvas);
+        AddRefreshPanel(canvas);
+        AddVideoAds(canvas, false);
 
         TimeTrialLevelManager list = Obj("TimeTrialLevelManager", canvas).AddComponent<TimeTrialLevelManager>();
         list.panelLevel = Obj("panelLevel", list.transform).transform;
@@ -249,29 +258,24 @@ public static class Scenes
         restock.videoAdsStatusText = Label("videoAdsStatusText", Content(restock.videoAdsWarningPanel));
         restock.adsOkButton = Obj("adsOkButton", Content(restock.videoAdsWarningPanel));
         Host.LeaveNull(restock, "restockPanel");
-
-        AddRefreshPanel(canvas);
-        AddTimeTrialPanel(canvas);
-        AddIap(canvas);
-        AddWardrobe(canvas);
-        AddCoinWarning(canvas);
-        AddInfoConvert(canvas);
-        AddVideoAds(canvas, false);
     }
 
     static void Gameplay()
     {
         Transform canvas = Canvas();
         Header(canvas, "SelectLevel");
-        Board(canvas, false);
-
         AddWardrobe(canvas);
         AddVideoAds(canvas, false);
+        Board(canvas, false);
     }
 
     static void TimeTrial()
     {
         Transform canvas = Canvas();
+        AddWardrobe(canvas);
+        AddIap(canvas);
+        AddRefreshPanel(canvas);
+        AddVideoAds(canvas, false);
         GameObject ui = Obj("TimeTrialUI", canvas);
         TimeTrialManager manager = Obj("Board", canvas).AddComponent<TimeTrialManager>();
         Header(canvas, null).onClick.AddListener(manager.OnClick_Back);
@@ -333,11 +337,6 @@ public static class Scenes
         manager.videoAdsWarningPanel = Panel("videoAdsWarningPanel", ui.transform);
         manager.videoAdsStatusText = Label("videoAdsStatusText", Content(manager.videoAdsWarningPanel));
         manager.adsOkButton = Obj("adsOkButton", Content(manager.videoAdsWarningPanel));
-
-        AddRefreshPanel(canvas);
-        AddIap(canvas);
-        AddWardrobe(canvas);
-        AddVideoAds(canvas, false);
     }
 
     #endregion
