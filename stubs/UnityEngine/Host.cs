@@ -170,6 +170,7 @@ namespace UnityEngine
             if (!mb.awoken)
             {
                 mb.awoken = true;
+                mb.awokenFrame = frameCount;
                 CallMessage(mb, "Awake");
             }
             if (mb.enabled && !mb.enableCalled && mb.gameObject.activeInHierarchy)
@@ -301,19 +302,15 @@ namespace UnityEngine
             catch (Exception e) { Debug.LogException(e); }
         }
 
+        /// <summary>Start runs in the first frame after Awake, before that frame's Update.</summary>
         static void RunStarts()
         {
-            for (int pass = 0; pass < 10; pass++)
+            List<MonoBehaviour> toStart = behaviours.Where(mb => !mb.started && mb.awoken && mb.awokenFrame < frameCount).ToList();
+            foreach (MonoBehaviour mb in toStart)
             {
-                List<MonoBehaviour> toStart = behaviours.Where(mb => !mb.destroyed && !mb.started && mb.awoken &&
-                                                                     mb.isActiveAndEnabled && !mb.gameObject.InAsset).ToList();
-                if (toStart.Count == 0) return;
-                foreach (MonoBehaviour mb in toStart)
-                {
-                    if (mb.destroyed || mb.started || !mb.isActiveAndEnabled) continue;
-                    mb.started = true;
-                    CallMessage(mb, "Start");
-                }
+                if (mb.destroyed || mb.started || !mb.isActiveAndEnabled || mb.gameObject.InAsset) continue;
+                mb.started = true;
+                CallMessage(mb, "Start");
             }
         }
 

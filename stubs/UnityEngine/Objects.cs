@@ -554,6 +554,7 @@ namespace UnityEngine
     public class MonoBehaviour : Behaviour
     {
         internal bool awoken;
+        internal int awokenFrame;
         internal bool started;
         internal bool enableCalled;
 
