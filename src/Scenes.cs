@@ -250,9 +250,11 @@ public static class Scenes
         RestockHelp restock = Obj("RestockHelp", canvas).AddComponent<RestockHelp>();
         restock.restockSkip = Panel("restockSkip", restock.transform);
         restock.videoAdButtonSkip = Obj("videoAdButtonSkip", Content(restock.restockSkip));
+        restock.videoAdButtonSkip.AddComponent<Button>();
         restock.textHelpSkipTimer = Label("textHelpSkipTimer", Content(restock.restockSkip));
         restock.restockExtend = Panel("restockExtend", restock.transform);
         restock.videoAdButtonExtend = Obj("videoAdButtonExtend", Content(restock.restockExtend));
+        restock.videoAdButtonExtend.AddComponent<Button>();
         restock.textHelpExtendTimer = Label("textHelpExtendTimer", Content(restock.restockExtend));
         restock.videoAdsWarningPanel = Panel("videoAdsWarningPanel", restock.transform);
         restock.videoAdsStatusText = Label("videoAdsStatusText", Content(restock.videoAdsWarningPanel));

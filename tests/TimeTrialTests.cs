@@ -115,3 +115,200 @@ public class TimeTrialTests
         }
     }
 }
+
+public class TimeTrialListTests
+{
+    static GameRun List(int coins = 100, object prefs = null)
+    {
+        GameRun game = new GameRun(prefs ?? TimeTrialTests.FirstPackageDone(coins));
+        game.WaitForScene("Home");
+        return game;
+    }
+
+    static void OpenList(GameRun game)
+    {
+        game.Do("CategoryManager.OpenTimeTrial");
+        game.WaitForScene("SelectLevelTimeTrial");
+    }
+
+    [Fact]
+    public void ClaimedRewardsAreRefreshedForCoinsOrAVideoAndTooFewCoinsOpenTheShop()
+    {
+        using (GameRun game = List(15))
+        {
+            TimeTrialEvent challenge = GlobalScript.Instance.timeTrialEvents[0];
+            challenge.rewards[0].isClaimed = true;
+            OpenList(game);
+            game.Wait(0.5f);
+            TimeTrialButton button = game.All<TimeTrialButton>()[0];
+            Assert.True(button.timerPanel.activeSelf);
+            Assert.StartsWith("Hadiah akan diperbarui dalam ", button.textTimer.text);
+
+            game.Do("TimeTrialButton.Refresh");
+            Assert.Equal("10", RefreshTimeTrialPanel.Instance.refreshCostText.text);
+            game.Do("RefreshTimeTrialPanel.OnClick_PayCoin");
+            game.WaitForScene("SelectLevelTimeTrial");
+            Assert.Equal(5, GlobalScript.Instance.coinCurrent);
+            Assert.False(challenge.rewards[0].isClaimed);
+            Assert.Equal(20, challenge.refreshCost);
+
+            challenge.rewards[0].isClaimed = true;
+            game.Do("TimeTrialButton.Refresh", "RefreshTimeTrialPanel.OnClick_PayCoin");
+            game.Wait(0.5f);
+            Assert.True(challenge.rewards[0].isClaimed);
+            Assert.True(IapManager.Instance.iapPanel.activeSelf);
+            game.Do("back");
+            game.Wait(0.5f);
+
+            game.Do("TimeTrialButton.Refresh", "RefreshTimeTrialPanel.OnClick_PayAds");
+            game.Wait(2);
+            game.WaitForScene("SelectLevelTimeTrial");
+            Assert.False(challenge.rewards[0].isClaimed);
+            Assert.True(challenge.isRefreshAds);
+            Assert.Equal(1, PlayerPrefs.GetInt("refreshTimeTrialAds"));
+        }
+    }
+
+    [Fact]
+    public void HelpItemsAreRestockedForCoinsOrAVideoAndAnEmptyStockRecharges()
+    {
+        using (GameRun game = List(30))
+        {
+            OpenList(game);
+            TimeTrialLevelManager list = TimeTrialLevelManager.Instance;
+            GlobalScript global = GlobalScript.Instance;
+
+            game.Do("RestockHelp.ShowRestockSkip", "RestockHelp.RestockSkipB");
+            Assert.Equal(3, global.totalHelpSkip);
+            Assert.Equal(16, global.coinCurrent);
+            Assert.Equal("3", list.textHelpSkip.text);
+
+            game.Do("RestockHelp.ShowRestockSkip", "RestockHelp.RestockSkipC");
+            Assert.Equal(3, global.totalHelpSkip);
+            game.Wait(0.5f);
+            Assert.True(IapManager.Instance.iapPanel.activeSelf);
+            game.Do("IapManager.ClosePanel");
+            game.Wait(0.5f);
+
+            game.Do("RestockHelp.ShowRestockExtend", "RestockHelp.RestockExtendB");
+            Assert.Equal(2, global.totalHelpExtend);
+            Assert.Equal(6, global.coinCurrent);
+
+            game.Do("RestockHelp.ShowRestockExtend", "RestockHelp.OnClick_PayAds extend");
+            game.Wait(2);
+            Assert.Equal(3, global.totalHelpExtend);
+
+            global.totalHelpSkip = 0;
+            list.skipNextRechargeDate = DateTime.Now.AddSeconds(1.5);
+            game.Wait(0.5f);
+            Assert.Equal(0, global.totalHelpSkip);
+            Assert.StartsWith("00:00:0", list.textHelpSkipTimer.text);
+            System.Threading.Thread.Sleep(1600);
+            game.Wait(0.1f);
+            Assert.Equal(1, global.totalHelpSkip);
+            Assert.Equal(1, PlayerPrefs.GetInt("ttHelpSkip"));
+        }
+    }
+
+    [Fact]
+    public void AChallengeOpensOnlyWhenEveryPackageUpToItsCheckpointIsComplete()
+    {
+        using (GameRun game = List())
+        {
+            foreach (Package p in GlobalScript.Instance.categories[0].package.Take(2)) p.progress = 100;
+            OpenList(game);
+            Assert.Equal(new[] { true, false, false }, game.All<TimeTrialButton>().Select(b => b.isOpen));
+
+            GlobalScript.Instance.categories[0].package[2].progress = 100;
+            game.Do("ButtonScript.GoToScene SelectLevelTimeTrial");
+            game.WaitForScene("SelectLevelTimeTrial");
+            Assert.Equal(new[] { true, true, false }, game.All<TimeTrialButton>().Select(b => b.isOpen));
+            Assert.Equal(0, GlobalScript.Instance.timeTrialEvents[1].checkPointCategoryId);
+
+            game.Do("@\"Tantangan 3\" TimeTrialButton.OnClick");
+            Assert.True(TimeTrialPanel.Instance.timeTrialPanel.activeSelf);
+            Assert.Equal("Buka dengan menyelesaikan Alam dan Budaya", TimeTrialPanel.Instance.infoText.text);
+        }
+    }
+
+    static void PlayRound(GameRun game, int answers)
+    {
+        game.Do("@\"Tantangan 1\" TimeTrialButton.OnClick");
+        game.WaitForScene("Time Trial");
+        TimeTrialManager round = TimeTrialManager.Instance;
+        for (int n = 0; n < answers; n++)
+        {
+            game.Do("TimeTrialManager.OnClick_PayHelp skip");
+            game.Wait(1);
+        }
+        game.Wait(round.timerCounter + 0.5f);
+        game.Do("TimeTrialManager.DeclineExtend");
+        game.Wait(3);
+    }
+
+    [Fact]
+    public void ACheckpointPaysOnceADayWithTheWornHatsBonus()
+    {
+        object prefs = TimeTrialTests.FirstPackageDone(100);
+        JObject withHat = JObject.FromObject(prefs);
+        withHat["hatId"] = 1;
+        withHat["hat"] = "costume-topi/topi0002";
+        withHat["hatIdOwned1"] = 1;
+        using (GameRun game = List(100, withHat))
+        {
+            OpenList(game);
+            Assert.Equal("7", game.All<TimeTrialButton>()[0].rewardPointTexts[0].text);
+
+            PlayRound(game, 2);
+            Assert.Equal(100 - 16 + 7, GlobalScript.Instance.coinCurrent);
+            Assert.Equal(2, WardrobeManager.Instance.hats[1].effects[0].totalToday);
+
+            game.Do("TimeTrialManager.OnClick_Back");
+            game.WaitForScene("SelectLevelTimeTrial");
+            PlayRound(game, 2);
+            Assert.Equal(100 - 32 + 7, GlobalScript.Instance.coinCurrent);
+            Assert.Equal("COBA LAGI!", TimeTrialManager.Instance.headerText.text);
+
+            GlobalScript.Instance.timeTrialEvents[0].lastRewardClaimDate = DateTime.Now.AddDays(-1);
+            TimeTrialManager.Instance.SavePlayerPrefs();
+            using (GameRun later = game.Restart())
+            {
+                later.WaitForScene("Home");
+                Assert.False(GlobalScript.Instance.timeTrialEvents[0].rewards[0].isClaimed);
+            }
+        }
+    }
+
+    [Fact]
+    public void TheTimerOffersOneExtensionAndTheExtendItemRechargesAtMidnight()
+    {
+        using (GameRun game = List(5))
+        {
+            OpenList(game);
+            game.Do("@\"Tantangan 1\" TimeTrialButton.OnClick");
+            game.WaitForScene("Time Trial");
+            TimeTrialManager round = TimeTrialManager.Instance;
+            game.Wait(30);
+            Assert.InRange(round.timerCounter, 29, 31);
+
+            game.Do("TimeTrialManager.HelpExtend");
+            Assert.InRange(round.timerCounter, 39, 41);
+            Assert.Equal(DateTime.Now.AddDays(1).Date.ToString(), PlayerPrefs.GetString("ttHelpExtendLastRecharge"));
+            game.Wait(41);
+            Assert.False(round.extendOfferPanelA.activeSelf);
+            Assert.True(round.completePanel.activeSelf);
+        }
+
+        using (GameRun game = List(5))
+        {
+            OpenList(game);
+            game.Do("@\"Tantangan 1\" TimeTrialButton.OnClick");
+            game.WaitForScene("Time Trial");
+            game.Wait(61);
+            Assert.True(TimeTrialManager.Instance.extendOfferPanelA.activeSelf);
+            game.Do("TimeTrialManager.HelpExtendViaCoin");
+            Assert.True(IapManager.Instance.iapPanel.activeSelf);
+            Assert.False(TimeTrialManager.Instance.alreadyExtend);
+        }
+    }
+}
