@@ -102,7 +102,7 @@ namespace UnityEngine.UI
 
     public class Text : MaskableGraphic
     {
-        public string text = "";
+        public string text { get; set; } = "";
         public int fontSize = 14;
     }
 
@@ -154,7 +154,7 @@ namespace UnityEngine.UI
 
     public class InputField : Selectable
     {
-        public string text = "";
+        public string text { get; set; } = "";
     }
 
     public class ScrollRect : UIBehaviour
