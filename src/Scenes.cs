@@ -282,7 +282,7 @@ public static class Scenes
         TimeTrialManager manager = Obj("Board", canvas).AddComponent<TimeTrialManager>();
         Header(canvas, null).onClick.AddListener(manager.OnClick_Back);
         Host.PlaceholderParent(manager, ui.transform);
-        Host.LeaveNull(manager, "mainSpineAnimation", "completeSpineAnimation", "confettiSpineAnimation");
+        Host.LeaveNull(manager, "mainSpineAnimation", "completeSpineAnimation", "confettiSpineAnimation", "customPanel");
 
         manager.ttsButton = CellPrefab();
         manager.answerButton = AnswerButtonPrefab();
@@ -431,7 +431,8 @@ public static class Scenes
     }
 
     /// <summary>
-    /// The host character: a Spine skeleton whose hat slot AtlasRegionAttacher fills.
+    /// The host character: a world-space Spine skeleton, outside the UI panels, whose hat slot
+    /// AtlasRegionAttacher fills.
     /// </summary>
     static GameObject Character(string name, Transform parent)
     {
@@ -659,7 +660,7 @@ public static class Scenes
         reward.rewardCoinText = Label("rewardCoinText", Content(reward.rewardPanel[2]));
         reward.coinReward = new[] { 30, 20, 50, 50, 50 };
         reward.coinObject = Hidden("coinObject", reward.transform);
-        reward.solmeLioSpineAnimation = Character("solmeLio", Content(reward.rewardPanel[0])).GetComponent<SkeletonAnimation>();
+        reward.solmeLioSpineAnimation = Character("solmeLio", reward.transform).GetComponent<SkeletonAnimation>();
     }
 
     static void AddRatePanel(Transform canvas)
@@ -667,7 +668,7 @@ public static class Scenes
         RatePanel rate = Obj("RatePanel", canvas).AddComponent<RatePanel>();
         rate.ratePanel = Panel("ratePanel", rate.transform);
         Label("question", Content(rate.ratePanel), "Suka TTS ini? Beri kami bintang 5!");
-        rate.solmeLioSpineAnimation = Character("solmeLio", Content(rate.ratePanel)).GetComponent<SkeletonAnimation>();
+        rate.solmeLioSpineAnimation = Character("solmeLio", rate.transform).GetComponent<SkeletonAnimation>();
         Host.PlaceholderParent(rate, Content(rate.ratePanel));
     }
 
@@ -759,7 +760,7 @@ public static class Scenes
         wardrobe.wardrobePanel = Panel("wardrobePanel", wardrobe.transform);
         Transform content = Content(wardrobe.wardrobePanel);
         Host.PlaceholderParent(wardrobe, content);
-        wardrobe.solmeLioSpineAnimation = Character("solmeLio", content).GetComponent<SkeletonAnimation>();
+        wardrobe.solmeLioSpineAnimation = Character("solmeLio", wardrobe.transform).GetComponent<SkeletonAnimation>();
         wardrobe.selectedColor = new Color(1f, 0.75f, 0f);
         wardrobe.unselectedColor = Color.white;
 

@@ -92,8 +92,13 @@ public sealed class GameRun : IDisposable
         return new GameRun(null, DataDir);
     }
 
+    /// <summary>Set by a test whose mistake makes the game log an exception.</summary>
+    public bool ExceptionExpected;
+
     public void Dispose()
     {
+        string exception = Log.FirstOrDefault(l => l.StartsWith("Exception"));
+        Assert.True(ExceptionExpected || exception == null, exception);
         Host.Reset();
         Environment.SetEnvironmentVariable("TTS_DATA_DIR", null);
     }

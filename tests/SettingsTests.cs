@@ -70,6 +70,7 @@ public class SettingsTests
             Assert.Equal(4, PlayerPrefs.GetInt("giftPackage"));
             game.Wait(0.5f);
 
+            game.ExceptionExpected = true;
             game.Do("SettingDebugManager.ShowPanel", "@coinInit InputField.set_text \"\"", "SettingDebugManager.SetPref");
             Assert.True(game.Logged("FormatException"));
             Assert.Equal("Home", game.Scene);

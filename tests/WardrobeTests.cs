@@ -38,7 +38,7 @@ public class WardrobeTests
             Assert.True(CoinWarningPanel.Instance.warningPanel.activeSelf);
             Assert.False(wardrobe.wardrobes[2].isOwned);
             Assert.Equal(50, GlobalScript.Instance.coinCurrent);
-            game.Do("CoinWarningPanel.ClosePanel");
+            game.Do("CoinWarningPanel.ClosePanel", "WardrobeManager.ChangeWardrobe 1");
             game.Wait(0.5f);
 
             game.Do("WardrobeManager.SetTab 1", "WardrobeManager.ChangeHat 2");
