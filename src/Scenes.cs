@@ -296,19 +296,8 @@ public static class Scenes
         manager.scoreText = Label("scoreText", manager.scorePanel.transform);
         manager.scoreBar = Obj("scoreBar", Obj("scoreBarFrame", manager.scorePanel.transform).transform).AddComponent<Image>();
         manager.scoreBar.fillAmount = 0;
-        manager.checkPointScoreTexts = new Text[3];
-        manager.rewardPointTexts = new Text[3];
-        manager.rewardImages = new Image[3];
-        manager.rewardObjects = new GameObject[3];
-        manager.checkOverlays = new GameObject[3];
-        for (int i = 0; i < 3; i++)
-        {
-            manager.rewardObjects[i] = Obj("reward " + i, manager.scorePanel.transform);
-            manager.rewardImages[i] = manager.rewardObjects[i].AddComponent<Image>();
-            manager.rewardPointTexts[i] = Label("rewardPoint", manager.rewardObjects[i].transform);
-            manager.checkPointScoreTexts[i] = Label("checkPointScore", manager.rewardObjects[i].transform);
-            manager.checkOverlays[i] = Hidden("check", manager.rewardObjects[i].transform);
-        }
+        RewardTiers(manager.scorePanel.transform, out manager.rewardObjects, out manager.rewardImages, out manager.rewardPointTexts,
+                    out manager.checkPointScoreTexts, out manager.checkOverlays);
 
         manager.extendOfferPanelA = Panel("extendOfferPanelA", ui.transform);
         Label("offer", Content(manager.extendOfferPanelA), "Waktu habis! Tambah 10 detik?");
@@ -616,21 +605,31 @@ public static class Scenes
         challenge.textTimer = Label("textTimer", challenge.timerPanel.transform);
         challenge.checkPointScores = new[] { 2, 4, 6 };
         challenge.rewardPoints = new[] { 5, 3, 10 };
-        challenge.checkPointScoreTexts = new Text[3];
-        challenge.rewardPointTexts = new Text[3];
-        challenge.rewardImages = new Image[3];
-        challenge.rewardObjects = new GameObject[3];
-        challenge.checkOverlays = new GameObject[3];
-        for (int i = 0; i < 3; i++)
-        {
-            challenge.rewardObjects[i] = Obj("reward " + i, challenge.progressPanel.transform);
-            challenge.rewardImages[i] = challenge.rewardObjects[i].AddComponent<Image>();
-            challenge.rewardPointTexts[i] = Label("rewardPoint", challenge.rewardObjects[i].transform);
-            challenge.checkPointScoreTexts[i] = Label("checkPointScore", challenge.rewardObjects[i].transform);
-            challenge.checkOverlays[i] = Hidden("check", challenge.rewardObjects[i].transform);
-        }
+        RewardTiers(challenge.progressPanel.transform, out challenge.rewardObjects, out challenge.rewardImages,
+                    out challenge.rewardPointTexts, out challenge.checkPointScoreTexts, out challenge.checkOverlays);
         Host.LeaveNull(challenge, "doubleSyrupSticker", "checkImage");
         return challenge;
+    }
+
+    /// <summary>
+    /// The three reward tiers on a challenge's score bar: icon, amount, checkpoint and claimed mark.
+    /// </summary>
+    static void RewardTiers(Transform bar, out GameObject[] objects, out Image[] images, out Text[] points, out Text[] scores,
+                            out GameObject[] checks)
+    {
+        objects = new GameObject[3];
+        images = new Image[3];
+        points = new Text[3];
+        scores = new Text[3];
+        checks = new GameObject[3];
+        for (int i = 0; i < 3; i++)
+        {
+            objects[i] = Obj("reward " + i, bar);
+            images[i] = objects[i].AddComponent<Image>();
+            points[i] = Label("rewardPoint", objects[i].transform);
+            scores[i] = Label("checkPointScore", objects[i].transform);
+            checks[i] = Hidden("check", objects[i].transform);
+        }
     }
 
     static void AddVideoAds(Transform canvas, bool withPanel)

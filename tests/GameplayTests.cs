@@ -63,13 +63,6 @@ public class GameplayTests
 
 public class GameplayRuleTests
 {
-    static GameRun Sarapan()
-    {
-        GameRun game = new GameRun(new { firstPlay = 1 });
-        game.WaitForScene("Home");
-        Play.OpenLevel(game, "Sarapan");
-        return game;
-    }
 
     static Question Q(int index)
     {
@@ -79,7 +72,7 @@ public class GameplayRuleTests
     [Fact]
     public void CheckCompleteMovesToACrossingQuestionThenToOneTouchingASolvedOneThenAtRandom()
     {
-        using (GameRun game = Sarapan())
+        using (GameRun game = Play.Sarapan())
         {
             CrosswordManager board = CrosswordManager.Instance;
             Crossword cw = board.crossword;
@@ -106,7 +99,7 @@ public class GameplayRuleTests
     [Fact]
     public void TheLetterPoolHoldsTheAnswerAndTheExtrasEvenlyWithOpenLettersCrossedOut()
     {
-        using (GameRun game = Sarapan())
+        using (GameRun game = Play.Sarapan())
         {
             CrosswordManager board = CrosswordManager.Instance;
             Question pasar = Q(1);
@@ -127,7 +120,7 @@ public class GameplayRuleTests
     [Fact]
     public void ACrossingCellIsSharedAndASecondTapSwitchesQuestion()
     {
-        using (GameRun game = Sarapan())
+        using (GameRun game = Play.Sarapan())
         {
             CrosswordManager board = CrosswordManager.Instance;
             GameObject crossing = Q(1).cells[3];
@@ -178,7 +171,7 @@ public class GameplayRuleTests
     [Fact]
     public void AHalfSolvedCrosswordIsRestoredAfterLeavingAndAfterARestart()
     {
-        using (GameRun game = Sarapan())
+        using (GameRun game = Play.Sarapan())
         {
             Play.Answer(game);
             game.Do("CrosswordManager.OnClick_RevealLetter", "CrosswordManager.OnClick_PayHelp");

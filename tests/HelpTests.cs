@@ -5,18 +5,11 @@ using Xunit;
 
 public class HelpTests
 {
-    static GameRun Sarapan(object prefs = null)
-    {
-        GameRun game = new GameRun(prefs ?? new { firstPlay = 1 });
-        game.WaitForScene("Home");
-        Play.OpenLevel(game, "Sarapan");
-        return game;
-    }
 
     [Fact]
     public void RevealOpensTheFirstClosedCellTakesItsLetterOutOfThePoolAndCompletesTheQuestion()
     {
-        using (GameRun game = Sarapan())
+        using (GameRun game = Play.Sarapan())
         {
             Question q = Play.Selected;
             int coins = GlobalScript.Instance.coinCurrent;
@@ -43,7 +36,7 @@ public class HelpTests
     [Fact]
     public void SolveFillsTheQuestionForCoinsAndIsOffWhenCoinsAreShort()
     {
-        using (GameRun game = Sarapan(new { firstPlay = 1, lp = 60 }))
+        using (GameRun game = Play.Sarapan(new { firstPlay = 1, lp = 60 }))
         {
             Question q = Play.Selected;
             game.Do("CrosswordManager.OnClick_SolveQuestion");
@@ -61,7 +54,7 @@ public class HelpTests
     [Fact]
     public void ARevealWithTooFewCoinsOpensTheCoinWarningAndBackClosesIt()
     {
-        using (GameRun game = Sarapan(new { firstPlay = 1, lp = 0 }))
+        using (GameRun game = Play.Sarapan(new { firstPlay = 1, lp = 0 }))
         {
             GameObject warning = CrosswordManager.Instance.coinWarningPanel;
             game.Do("CrosswordManager.OnClick_RevealLetter", "CrosswordManager.OnClick_PayHelp");
@@ -94,7 +87,7 @@ public class HelpTests
     [Fact]
     public void AVideoRevealsALetterWhenFinishedAndWarnsWhenSkipped()
     {
-        using (GameRun game = Sarapan())
+        using (GameRun game = Play.Sarapan())
         {
             Question q = Play.Selected;
             CrosswordManager board = CrosswordManager.Instance;
@@ -117,7 +110,7 @@ public class HelpTests
     [Fact]
     public void TheBonusCoinIsClaimedOnceAfterItsQuestionIsSolved()
     {
-        using (GameRun game = Sarapan())
+        using (GameRun game = Play.Sarapan())
         {
             Question sate = CrosswordManager.Instance.crossword.question[2];
             Assert.True(sate.hasBonus);
@@ -138,7 +131,7 @@ public class HelpTests
     [Fact]
     public void ShareHandsTheQuestionToNativeShareAndLocksBothButtonsForTwoSeconds()
     {
-        using (GameRun game = Sarapan())
+        using (GameRun game = Play.Sarapan())
         {
             CrosswordManager board = CrosswordManager.Instance;
             game.Do("CrosswordManager.ShareSocmed shareAskButton");

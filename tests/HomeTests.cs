@@ -6,12 +6,6 @@ using Xunit;
 
 public class HomeTests
 {
-    static GameRun Home(object prefs = null)
-    {
-        GameRun game = new GameRun(prefs ?? new { firstPlay = 1 });
-        game.WaitForScene("Home");
-        return game;
-    }
 
     static void CompleteFirstPackage()
     {
@@ -24,7 +18,7 @@ public class HomeTests
     [Fact]
     public void ThePackageListShowsTitlesLocksAndGiftCostsAndTheTimeTrialOpensWithTheFirstPackage()
     {
-        using (GameRun game = Home())
+        using (GameRun game = Play.Home())
         {
             PackageButton[] buttons = game.All<PackageButton>();
             Assert.Equal(new[] { "0", "1", "2", "0", "1", "2" }, buttons.Select(b => b.textTitle.text));
@@ -59,7 +53,7 @@ public class HomeTests
     [Fact]
     public void APackageOpensWithEnoughGiftsStaysLockedWithTooFewAndStaysOpenAfterARestart()
     {
-        using (GameRun game = Home())
+        using (GameRun game = Play.Home())
         {
             game.Do("@\"5\" PackageButton.OnClick");
             Assert.True(PackagePanel.Instance.packagePanel.activeSelf);
@@ -90,7 +84,7 @@ public class HomeTests
     [Fact]
     public void TheCoinCounterFollowsTheBalanceAndGiftsFollowSolvedCrosswords()
     {
-        using (GameRun game = Home())
+        using (GameRun game = Play.Home())
         {
             CoinScript counter = game.Get<CoinScript>();
             Assert.Equal("20", counter.coinText.text);
@@ -109,7 +103,7 @@ public class HomeTests
     [Fact]
     public void TheRechargeGiftPaysOnlyAtZeroAndRestartsItsTimer()
     {
-        using (GameRun game = Home())
+        using (GameRun game = Play.Home())
         {
             RechargePanel recharge = game.Get<RechargePanel>();
             game.Do("RechargePanel.ShowPanel");
@@ -139,7 +133,7 @@ public class HomeTests
     [Fact]
     public void TheFloatingCoinAppearsAtEachPlayTimeCheckpointWithNoPanelOpen()
     {
-        using (GameRun game = Home())
+        using (GameRun game = Play.Home())
         {
             GlobalScript global = GlobalScript.Instance;
             BonusCoinScript bonus = game.Get<BonusCoinScript>();
@@ -171,7 +165,7 @@ public class HomeTests
     [Fact]
     public void AFinishedVideoPaysItsCoinsWhenTheInfoClosesAndASkippedOnePaysNothing()
     {
-        using (GameRun game = Home())
+        using (GameRun game = Play.Home())
         {
             VideoAdsScript video = VideoAdsScript.Instance;
             int coins = GlobalScript.Instance.coinCurrent;
@@ -199,7 +193,7 @@ public class HomeTests
     public void AnOlderInstallWithoutTheBetaFlagGetsTheBetaRewardOnce()
     {
         string saved = File.ReadAllText(Path.Combine(Resources.Root, "crosswords/categoryAllNew.json"));
-        using (GameRun game = Home(new { firstPlay = 1, lp = 20, cwData = saved }))
+        using (GameRun game = Play.Home(new { firstPlay = 1, lp = 20, cwData = saved }))
         {
             Assert.True(GlobalScript.Instance.isBeta);
             Assert.True(RewardPanel.Instance.rewardPanel[0].activeSelf);

@@ -33,7 +33,23 @@ public static class Play
         game.Wait(1);
     }
 
-    /// <summary>From Home, opens the first package and its crossword at the given index.</summary>
+    /// <summary>Starts past the tutorial and waits for Home.</summary>
+    public static GameRun Home(object prefs = null)
+    {
+        GameRun game = new GameRun(prefs ?? new { firstPlay = 1 });
+        game.WaitForScene("Home");
+        return game;
+    }
+
+    /// <summary>Starts at Home and opens the first crossword, Sarapan.</summary>
+    public static GameRun Sarapan(object prefs = null)
+    {
+        GameRun game = Home(prefs);
+        OpenLevel(game, "Sarapan");
+        return game;
+    }
+
+    /// <summary>From Home, opens the first package and its crossword with the given title.</summary>
     public static void OpenLevel(GameRun game, string title)
     {
         game.Do("PackageButton.OnClick");

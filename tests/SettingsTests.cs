@@ -6,17 +6,11 @@ using Xunit;
 
 public class SettingsTests
 {
-    static GameRun Home(object prefs = null)
-    {
-        GameRun game = new GameRun(prefs ?? new { firstPlay = 1 });
-        game.WaitForScene("Home");
-        return game;
-    }
 
     [Fact]
     public void SettingsShowTheStatisticsSwitchTheSoundKeepItAndCloseOnBack()
     {
-        using (GameRun game = Home(new { firstPlay = 1, totalQuestionSolved = 12 }))
+        using (GameRun game = Play.Home(new { firstPlay = 1, totalQuestionSolved = 12 }))
         {
             SettingManager settings = SettingManager.Instance;
             game.Do("SettingManager.ShowPanel");
@@ -47,7 +41,7 @@ public class SettingsTests
     [Fact]
     public void ALinkPaysItsCoinsOnceAndOpensItsAddress()
     {
-        using (GameRun game = Home())
+        using (GameRun game = Play.Home())
         {
             game.Do("SettingManager.ShowPanel", "SettingManager.OpenLink fb", "SettingManager.OpenLink fb", "SettingManager.OpenLink ig");
             Assert.Equal(20 + 5 + 5, GlobalScript.Instance.coinCurrent);
@@ -59,7 +53,7 @@ public class SettingsTests
     [Fact]
     public void DebugSettingsResetThePrefsToTheTypedValuesAndAnEmptyFieldStopsThem()
     {
-        using (GameRun game = Home())
+        using (GameRun game = Play.Home())
         {
             game.Do("SettingDebugManager.ShowPanel");
             game.Do("@coinInit InputField.set_text 100", "@coinReveal InputField.set_text 2", "@coinSolve InputField.set_text 40",
@@ -80,7 +74,7 @@ public class SettingsTests
     [Fact]
     public void TheShopAnswersUnpaidAndOnlyAPaidPurchaseGrantsItsPack()
     {
-        using (GameRun game = Home())
+        using (GameRun game = Play.Home())
         {
             IapManager shop = IapManager.Instance;
             game.Do("IapManager.ShowPanel");
@@ -122,7 +116,7 @@ public class SettingsTests
     [Fact]
     public void RateStopsThePromptForGoodAndBackOnHomeOffersToExit()
     {
-        using (GameRun game = Home())
+        using (GameRun game = Play.Home())
         {
             game.Do("RatePanel.ShowPanel", "RatePanel.RateUs");
             Assert.True(game.Logged("OpenURL: market://details?id=com.example.quizgame"));
@@ -144,7 +138,7 @@ public class SettingsTests
     [Fact]
     public void LinksOpenTheirAddressMailCarriesTheDeviceAndScenesLoadByName()
     {
-        using (GameRun game = Home())
+        using (GameRun game = Play.Home())
         {
             game.Do("ButtonScript.SendEmail help@studio.example");
             string mail = game.Log.Last(l => l.StartsWith("OpenURL: mailto:"));
@@ -162,7 +156,7 @@ public class SettingsTests
     [Fact]
     public void ThePromoBannerPagesOnEveryFiveSecondsLogsEachImpressionOnceAndHoldsWhileDragged()
     {
-        using (GameRun game = Home())
+        using (GameRun game = Play.Home())
         {
             PromoBannerManager promo = game.Get<PromoBannerManager>();
             UnityEngine.UI.Extensions.HorizontalScrollSnap snap = promo.hsn;
@@ -196,7 +190,7 @@ public class SettingsTests
     [Fact]
     public void PlayTimeGrowsWhileTheGameRunsAndIsKeptAcrossStarts()
     {
-        using (GameRun game = Home())
+        using (GameRun game = Play.Home())
         {
             float start = GlobalScript.Instance.lifeTime;
             game.Wait(30);
