@@ -195,17 +195,6 @@ namespace DG.Tweening
             return mine.Count;
         }
 
-        public static int Kill(object target, bool complete = false)
-        {
-            List<Tween> mine = tweens.Where(t => ReferenceEquals(t.target, target)).ToList();
-            foreach (Tween t in mine)
-            {
-                tweens.Remove(t);
-                if (complete) t.Complete(true);
-            }
-            return mine.Count;
-        }
-
         public static Tweener To(DOGetter<int> getter, DOSetter<int> setter, int endValue, float duration)
         {
             return Tweener.Make(null, getter, setter, endValue, duration,
@@ -266,13 +255,6 @@ namespace DG.Tweening
             t.MakeFrom();
             return t;
         }
-
-        public static Tweener From(this Tweener t, bool isRelative)
-        {
-            t.isRelative = isRelative;
-            t.MakeFrom();
-            return t;
-        }
     }
 
     public static class ShortcutExtensions
@@ -296,12 +278,6 @@ namespace DG.Tweening
         {
             return DOTween.Vector(target, () => target.position,
                                   v => target.position = new Vector3(Snap(v.x, snapping), Snap(v.y, snapping), v.z), endValue, duration);
-        }
-
-        public static Tweener DOLocalMove(this Transform target, Vector3 endValue, float duration, bool snapping = false)
-        {
-            return DOTween.Vector(target, () => target.localPosition,
-                                  v => target.localPosition = new Vector3(Snap(v.x, snapping), Snap(v.y, snapping), v.z), endValue, duration);
         }
 
         public static Tweener DOLocalMoveX(this Transform target, float endValue, float duration, bool snapping = false)
@@ -337,11 +313,6 @@ namespace DG.Tweening
         public static int DOComplete(this Component target, bool withCallbacks = false)
         {
             return DOTween.Complete(target, withCallbacks);
-        }
-
-        public static int DOKill(this Component target, bool complete = false)
-        {
-            return DOTween.Kill(target, complete);
         }
     }
 

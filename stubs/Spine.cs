@@ -226,7 +226,6 @@ namespace Spine
 
         public ExposedList<TrackEntry> Tracks { get; } = new ExposedList<TrackEntry>();
 
-        public event TrackEntryDelegate Complete;
         public event TrackEntryEventDelegate Event;
 
         public TrackEntry SetAnimation(int trackIndex, string animationName, bool loop)
@@ -245,7 +244,7 @@ namespace Spine
             return current.next;
         }
 
-        public TrackEntry SetEmptyAnimation(int trackIndex, float mixDuration)
+        TrackEntry SetEmptyAnimation(int trackIndex, float mixDuration)
         {
             TrackEntry entry = new TrackEntry { TrackIndex = trackIndex };
             Tracks.Set(trackIndex, entry);
@@ -282,15 +281,8 @@ namespace Spine
                 if (Math.Floor(entry.time / TrackEntry.CycleSeconds) <= Math.Floor(before / TrackEntry.CycleSeconds)) continue;
                 if (!entry.Loop && before >= TrackEntry.CycleSeconds) continue;
                 entry.FireComplete();
-                Complete?.Invoke(entry);
                 if (!entry.Loop && entry.next != null && Tracks.Items[i] == entry) Tracks.Items[i] = entry.next;
             }
-        }
-
-        /// <summary>Fires a named Spine event on a track, as an animation's timeline would.</summary>
-        public void FireEvent(int trackIndex, string eventName)
-        {
-            Event?.Invoke(Tracks.Items[trackIndex], new Event(new EventData { name = eventName }));
         }
     }
 }
@@ -377,8 +369,6 @@ namespace Spine.Unity
         readonly AnimationState animationState = new AnimationState();
 
         public AnimationState AnimationState { get { return animationState; } }
-
-        public AnimationState state { get { return animationState; } }
 
         void Update()
         {

@@ -32,7 +32,7 @@ namespace GoogleMobileAds.Api
 
     public class AdRequest
     {
-        public List<string> TestDevices { get; } = new List<string>();
+        readonly List<string> testDevices = new List<string>();
 
         public class Builder
         {
@@ -40,7 +40,7 @@ namespace GoogleMobileAds.Api
 
             public Builder AddTestDevice(string deviceId)
             {
-                request.TestDevices.Add(deviceId);
+                request.testDevices.Add(deviceId);
                 return this;
             }
 
@@ -54,7 +54,6 @@ namespace GoogleMobileAds.Api
     public class AdSize
     {
         public static readonly AdSize Banner = new AdSize(320, 50);
-        public static readonly AdSize SmartBanner = new AdSize(0, 0);
 
         public int Width { get; }
         public int Height { get; }
@@ -69,12 +68,7 @@ namespace GoogleMobileAds.Api
     public enum AdPosition
     {
         Top,
-        Bottom,
-        TopLeft,
-        TopRight,
-        BottomLeft,
-        BottomRight,
-        Center
+        Bottom
     }
 
     public class AdFailedToLoadEventArgs : EventArgs
@@ -160,16 +154,6 @@ namespace GoogleMobileAds.Api
         protected override void Loaded()
         {
             Debug.Log("[AdMob] banner shown");
-        }
-
-        public void Show()
-        {
-            Debug.Log("[AdMob] banner shown");
-        }
-
-        public void Hide()
-        {
-            Debug.Log("[AdMob] banner hidden");
         }
     }
 

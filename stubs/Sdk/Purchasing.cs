@@ -54,9 +54,7 @@ namespace UnityEngine.Purchasing
     public class ProductMetadata
     {
         public decimal localizedPrice;
-        public string localizedPriceString;
-        public string isoCurrencyCode = "IDR";
-        public string localizedTitle;
+
     }
 
     public class Product
@@ -116,7 +114,7 @@ namespace UnityEngine.Purchasing
                 catalogue[id] = new Product
                 {
                     definition = new ProductDefinition { id = id },
-                    metadata = new ProductMetadata { localizedPrice = price, localizedPriceString = "Rp " + price.ToString("N0"), localizedTitle = id }
+                    metadata = new ProductMetadata { localizedPrice = price }
                 };
             }
 

@@ -20,14 +20,6 @@ namespace UnityEngine
             this.y = y;
         }
 
-        public static Vector2 zero { get { return new Vector2(0, 0); } }
-        public static Vector2 one { get { return new Vector2(1, 1); } }
-
-        public static Vector2 operator +(Vector2 a, Vector2 b) { return new Vector2(a.x + b.x, a.y + b.y); }
-        public static Vector2 operator -(Vector2 a, Vector2 b) { return new Vector2(a.x - b.x, a.y - b.y); }
-        public static Vector2 operator *(Vector2 a, float d) { return new Vector2(a.x * d, a.y * d); }
-        public static bool operator ==(Vector2 a, Vector2 b) { return a.x == b.x && a.y == b.y; }
-        public static bool operator !=(Vector2 a, Vector2 b) { return !(a == b); }
         public static implicit operator Vector3(Vector2 v) { return new Vector3(v.x, v.y, 0); }
         public static implicit operator Vector2(Vector3 v) { return new Vector2(v.x, v.y); }
 
@@ -70,13 +62,6 @@ namespace UnityEngine
         }
     }
 
-    public struct Quaternion
-    {
-        public float x, y, z, w;
-
-        public static Quaternion identity { get { return new Quaternion { w = 1 }; } }
-    }
-
     public struct Rect
     {
         public float x, y, width, height;
@@ -106,7 +91,6 @@ namespace UnityEngine
         public static Color black { get { return new Color(0, 0, 0, 1); } }
         public static Color red { get { return new Color(1, 0, 0, 1); } }
         public static Color green { get { return new Color(0, 1, 0, 1); } }
-        public static Color clear { get { return new Color(0, 0, 0, 0); } }
 
         public static bool operator ==(Color a, Color b) { return a.r == b.r && a.g == b.g && a.b == b.b && a.a == b.a; }
         public static bool operator !=(Color a, Color b) { return !(a == b); }
@@ -152,11 +136,6 @@ namespace UnityEngine
             return (int)Math.Ceiling(f);
         }
 
-        public static int FloorToInt(float f)
-        {
-            return (int)Math.Floor(f);
-        }
-
         public static float Clamp(float value, float min, float max)
         {
             return value < min ? min : value > max ? max : value;
@@ -165,26 +144,6 @@ namespace UnityEngine
         public static float Clamp01(float value)
         {
             return Clamp(value, 0, 1);
-        }
-
-        public static float Lerp(float a, float b, float t)
-        {
-            return a + (b - a) * Clamp01(t);
-        }
-
-        public static float Abs(float f)
-        {
-            return Math.Abs(f);
-        }
-
-        public static float Max(float a, float b)
-        {
-            return Math.Max(a, b);
-        }
-
-        public static float Min(float a, float b)
-        {
-            return Math.Min(a, b);
         }
     }
 
@@ -199,11 +158,6 @@ namespace UnityEngine
             generator = int.TryParse(seed, out int s) ? new System.Random(s) : new System.Random();
         }
 
-        public static void InitState(int seed)
-        {
-            generator = new System.Random(seed);
-        }
-
         /// <summary>Integer range, max exclusive; an empty range returns min.</summary>
         public static int Range(int min, int max)
         {
@@ -215,19 +169,13 @@ namespace UnityEngine
         {
             return min + (float)generator.NextDouble() * (max - min);
         }
-
-        public static float value { get { return (float)generator.NextDouble(); } }
     }
 
     public static class Time
     {
         public static float deltaTime { get { return Host.FrameTime; } }
-        public static float unscaledDeltaTime { get { return Host.FrameTime; } }
         public static float time { get { return Host.time; } }
-        public static float unscaledTime { get { return Host.time; } }
         public static float timeSinceLevelLoad { get { return Host.timeSinceLevelLoad; } }
-        public static int frameCount { get { return Host.frameCount; } }
-        public static float timeScale { get; set; } = 1f;
     }
 
     public static class Debug
@@ -253,19 +201,10 @@ namespace UnityEngine
         }
     }
 
-    public enum RuntimePlatform
-    {
-        LinuxPlayer,
-        Android,
-        IPhonePlayer
-    }
-
     public static class Application
     {
         public static int targetFrameRate { get; set; } = -1;
         public static string version { get { return "1.0"; } }
-        public static RuntimePlatform platform { get { return RuntimePlatform.LinuxPlayer; } }
-        public static bool isEditor { get { return false; } }
 
         /// <summary>TTS_DATA_DIR, default the folder "data" in the working directory.</summary>
         public static string persistentDataPath
@@ -296,7 +235,6 @@ namespace UnityEngine
     public static class SleepTimeout
     {
         public const int NeverSleep = -1;
-        public const int SystemSetting = -2;
     }
 
     public static class Screen
@@ -458,9 +396,7 @@ namespace UnityEngine
     public enum KeyCode
     {
         None,
-        Escape,
-        Space,
-        Return
+        Escape
     }
 
     /// <summary>Only Escape is ever pressed: the player's `back` releases it for one frame.</summary>
@@ -469,16 +405,6 @@ namespace UnityEngine
         public static bool GetKeyUp(KeyCode key)
         {
             return key == KeyCode.Escape && Host.escapeUp;
-        }
-
-        public static bool GetKeyDown(KeyCode key)
-        {
-            return false;
-        }
-
-        public static bool GetKey(KeyCode key)
-        {
-            return false;
         }
     }
 
@@ -512,7 +438,6 @@ namespace UnityEngine
         public AudioClip clip;
         public float volume = 1f;
         public float spatialBlend;
-        public bool loop;
         bool playing;
 
         public bool isPlaying { get { return playing; } }
@@ -557,11 +482,6 @@ namespace UnityEngine
 
     [AttributeUsage(AttributeTargets.Field)]
     public sealed class SerializeField : Attribute
-    {
-    }
-
-    [AttributeUsage(AttributeTargets.Field)]
-    public sealed class HideInInspector : Attribute
     {
     }
 

@@ -593,11 +593,6 @@ namespace UnityEngine
             timed.RemoveAll(t => t.owner == (object)owner);
         }
 
-        internal static bool IsInvoking(MonoBehaviour owner, string method)
-        {
-            return timed.Any(t => t.owner == (object)owner && t.method == method);
-        }
-
         static void RunTimed()
         {
             foreach (Timed t in timed.ToList())
@@ -662,10 +657,6 @@ namespace UnityEngine
         }
     }
 
-    public sealed class WaitForEndOfFrame : YieldInstruction
-    {
-    }
-
     public abstract class CustomYieldInstruction : IEnumerator
     {
         public abstract bool keepWaiting { get; }
@@ -692,18 +683,6 @@ namespace UnityEngine
         }
 
         public override bool keepWaiting { get { return !predicate(); } }
-    }
-
-    public sealed class WaitWhile : CustomYieldInstruction
-    {
-        readonly Func<bool> predicate;
-
-        public WaitWhile(Func<bool> predicate)
-        {
-            this.predicate = predicate;
-        }
-
-        public override bool keepWaiting { get { return predicate(); } }
     }
 
     public class AsyncOperation : YieldInstruction

@@ -94,13 +94,6 @@ namespace UnityEngine
             return Cloner.Instantiate(original, parent);
         }
 
-        public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object
-        {
-            T clone = Cloner.Instantiate(original, null);
-            GameObject go = clone as GameObject ?? (clone as Component)?.gameObject;
-            go.transform.position = position;
-            return clone;
-        }
     }
 
     public sealed class GameObject : Object
@@ -129,10 +122,6 @@ namespace UnityEngine
 
         public GameObject gameObject { get { return this; } }
 
-        public string tag { get; set; } = "Untagged";
-
-        public int layer { get; set; }
-
         public bool activeSelf { get { return activeSelfValue; } }
 
         public bool activeInHierarchy
@@ -146,11 +135,6 @@ namespace UnityEngine
         }
 
         internal bool InAsset { get { return transform.root.gameObject.isAsset; } }
-
-        public bool CompareTag(string t)
-        {
-            return tag == t;
-        }
 
         public void SetActive(bool value)
         {
@@ -224,7 +208,7 @@ namespace UnityEngine
             return c;
         }
 
-        public T[] GetComponents<T>()
+        internal T[] GetComponents<T>()
         {
             return components.Where(c => !c.destroyed && c is T).Cast<T>().ToArray();
         }
@@ -245,7 +229,7 @@ namespace UnityEngine
             return placeholder ? GetComponent<T>() : default(T);
         }
 
-        public T[] GetComponentsInChildren<T>(bool includeInactive = false)
+        internal T[] GetComponentsInChildren<T>(bool includeInactive = false)
         {
             List<T> found = new List<T>();
             foreach (Transform t in transform.Hierarchy())
@@ -300,14 +284,6 @@ namespace UnityEngine
             }
             return t;
         }
-
-        public void SendMessage(string methodName)
-        {
-            foreach (Component c in components.ToList())
-            {
-                if (c is MonoBehaviour mb) Host.CallMessage(mb, methodName);
-            }
-        }
     }
 
     public class Component : Object
@@ -324,17 +300,6 @@ namespace UnityEngine
             set { if (gameObjectRef != null) gameObjectRef.name = value; else base.name = value; }
         }
 
-        public string tag
-        {
-            get { return gameObject.tag; }
-            set { gameObject.tag = value; }
-        }
-
-        public bool CompareTag(string t)
-        {
-            return gameObject.CompareTag(t);
-        }
-
         public T GetComponent<T>()
         {
             return gameObject.GetComponent<T>();
@@ -345,7 +310,7 @@ namespace UnityEngine
             return gameObject.GetComponent(type);
         }
 
-        public T[] GetComponents<T>()
+        internal T[] GetComponents<T>()
         {
             return gameObject.GetComponents<T>();
         }
@@ -360,19 +325,9 @@ namespace UnityEngine
             return gameObject.GetComponentInChildren<T>(includeInactive);
         }
 
-        public T[] GetComponentsInChildren<T>(bool includeInactive = false)
-        {
-            return gameObject.GetComponentsInChildren<T>(includeInactive);
-        }
-
         public T GetComponentInParent<T>()
         {
             return gameObject.GetComponentInParent<T>();
-        }
-
-        public void SendMessage(string methodName)
-        {
-            gameObject.SendMessage(methodName);
         }
     }
 
@@ -382,7 +337,6 @@ namespace UnityEngine
         internal readonly List<Transform> children = new List<Transform>();
         public Vector3 localPosition;
         public Vector3 localScale = Vector3.one;
-        public Quaternion localRotation = Quaternion.identity;
 
         public Transform parent
         {
@@ -390,7 +344,7 @@ namespace UnityEngine
             set { SetParent(value, true); }
         }
 
-        public Transform root
+        internal Transform root
         {
             get
             {
@@ -410,16 +364,6 @@ namespace UnityEngine
             get { return parentRef == null ? localPosition : parentRef.position + localPosition; }
             set { localPosition = parentRef == null ? value : value - parentRef.position; }
         }
-
-        public Quaternion rotation
-        {
-            get { return localRotation; }
-            set { localRotation = value; }
-        }
-
-        public Vector3 eulerAngles { get; set; }
-
-        public Vector3 localEulerAngles { get; set; }
 
         public void SetParent(Transform newParent)
         {
@@ -462,11 +406,6 @@ namespace UnityEngine
             return t;
         }
 
-        public int GetSiblingIndex()
-        {
-            return parentRef == null ? Host.SceneRoots().IndexOf(gameObject) : parentRef.children.IndexOf(this);
-        }
-
         public void SetAsFirstSibling()
         {
             SetSiblingIndex(0);
@@ -484,15 +423,6 @@ namespace UnityEngine
             list.Remove(this);
             index = Math.Max(0, Math.Min(index, list.Count));
             list.Insert(index, this);
-        }
-
-        public bool IsChildOf(Transform p)
-        {
-            for (Transform t = this; t != null; t = t.parentRef)
-            {
-                if (t == p) return true;
-            }
-            return false;
         }
 
         public IEnumerator GetEnumerator()
@@ -513,11 +443,6 @@ namespace UnityEngine
     public class RectTransform : Transform
     {
         public Vector2 sizeDelta = new Vector2(100, 100);
-        public Vector2 anchoredPosition;
-        public Vector2 anchorMin;
-        public Vector2 anchorMax;
-        public Vector2 pivot = new Vector2(0.5f, 0.5f);
-        public Vector2 offsetMin;
         public Vector2 offsetMax;
 
         public Rect rect
@@ -568,19 +493,6 @@ namespace UnityEngine
             return Host.StartCoroutine(this, routine);
         }
 
-        public Coroutine StartCoroutine(string methodName)
-        {
-            IEnumerator routine = (IEnumerator)GetType().GetMethod(methodName,
-                System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public |
-                System.Reflection.BindingFlags.NonPublic).Invoke(this, null);
-            return Host.StartCoroutine(this, routine);
-        }
-
-        public void StopCoroutine(Coroutine routine)
-        {
-            Host.StopCoroutine(routine);
-        }
-
         public void StopAllCoroutines()
         {
             Host.StopAllCoroutines(this);
@@ -590,23 +502,9 @@ namespace UnityEngine
         {
             Host.Invoke(this, methodName, time);
         }
-
-        public void CancelInvoke()
-        {
-            Host.CancelInvoke(this);
-        }
-
-        public bool IsInvoking(string methodName)
-        {
-            return Host.IsInvoking(this, methodName);
-        }
     }
 
     public class ScriptableObject : Object
     {
-        public static T CreateInstance<T>() where T : ScriptableObject
-        {
-            return (T)Activator.CreateInstance(typeof(T), true);
-        }
     }
 }

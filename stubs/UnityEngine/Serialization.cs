@@ -57,7 +57,6 @@ namespace UnityEngine
             GameObject copy = new GameObject(source.name);
             copy.activeSelfValue = source.activeSelfValue;
             copy.placeholder = source.placeholder;
-            copy.tag = source.tag;
             map[source] = copy;
             map[source.transform] = copy.transform;
             foreach (Component c in source.components.Skip(1))

@@ -103,7 +103,6 @@ namespace UnityEngine.UI
     public class Text : MaskableGraphic
     {
         public string text { get; set; } = "";
-        public int fontSize = 14;
     }
 
     public class Image : MaskableGraphic
@@ -203,16 +202,7 @@ namespace UnityEngine.UI
         public virtual void SetLayoutVertical() { }
     }
 
-    public class HorizontalOrVerticalLayoutGroup : LayoutGroup
-    {
-        public float spacing;
-    }
-
-    public class HorizontalLayoutGroup : HorizontalOrVerticalLayoutGroup
-    {
-    }
-
-    public class VerticalLayoutGroup : HorizontalOrVerticalLayoutGroup
+    public class HorizontalLayoutGroup : LayoutGroup
     {
     }
 
@@ -256,11 +246,6 @@ namespace UnityEngine.UI.Extensions
         public void NextScreen()
         {
             if (page < ChildObjects.Length - 1) GoToScreen(page + 1);
-        }
-
-        public void PreviousScreen()
-        {
-            if (page > 0) GoToScreen(page - 1);
         }
 
         public void GoToScreen(int screenIndex)
