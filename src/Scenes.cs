@@ -282,7 +282,7 @@ public static class Scenes
         TimeTrialManager manager = Obj("Board", canvas).AddComponent<TimeTrialManager>();
         Header(canvas, null).onClick.AddListener(manager.OnClick_Back);
         Host.PlaceholderParent(manager, ui.transform);
-        Host.LeaveNull(manager, "mainSpineAnimation", "completeSpineAnimation", "confettiSpineAnimation", "customPanel");
+        Host.LeaveNull(manager, "mainSpineAnimation", "completeSpineAnimation", "confettiSpineAnimation", "customPanel", "currentQuestion");
 
         manager.ttsButton = CellPrefab();
         manager.answerButton = AnswerButtonPrefab();
