@@ -8,10 +8,8 @@ public class GameplayTests
     [Fact]
     public void ACrosswordIsPlayedToCompletionAndTheNextOneOpens()
     {
-        using (GameRun game = new GameRun(new { firstPlay = 1 }))
+        using (GameRun game = Play.Sarapan())
         {
-            game.WaitForScene("Home");
-            Play.OpenLevel(game, "Sarapan");
             CrosswordManager board = CrosswordManager.Instance;
             Assert.Equal(Play.Selected.question_text.ToSentenceCase(), board.questionText.text);
             int coins = GlobalScript.Instance.coinCurrent;
@@ -139,9 +137,8 @@ public class GameplayRuleTests
     [Fact]
     public void ALevelOpensWhenThePreviousIsSolvedOrItHasAnswersAndProgressIsAPercentage()
     {
-        using (GameRun game = new GameRun(new { firstPlay = 1 }))
+        using (GameRun game = Play.Home())
         {
-            game.WaitForScene("Home");
             Package package = GlobalScript.Instance.categories[0].package[0];
             package.crossword[2].question[1].isSolved = true;
 
@@ -207,9 +204,8 @@ public class GoldGiftTests
     [Fact]
     public void TheLastCrosswordLeadsBackToTheListWhereTheGoldGiftPaysOnce()
     {
-        using (GameRun game = new GameRun(new { firstPlay = 1 }))
+        using (GameRun game = Play.Home())
         {
-            game.WaitForScene("Home");
             Package package = GlobalScript.Instance.categories[0].package[0];
             foreach (Crossword cw in package.crossword)
                 foreach (Question q in cw.question) q.isSolved = cw != package.crossword[2] || q.question_id != 16;

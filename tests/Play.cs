@@ -33,6 +33,14 @@ public static class Play
         game.Wait(1);
     }
 
+    /// <summary>A first launch, waiting for the Tutorial.</summary>
+    public static GameRun Tutorial()
+    {
+        GameRun game = new GameRun();
+        game.WaitForScene("Tutorial");
+        return game;
+    }
+
     /// <summary>Starts past the tutorial and waits for Home.</summary>
     public static GameRun Home(object prefs = null)
     {

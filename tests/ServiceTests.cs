@@ -7,10 +7,8 @@ public class ServiceTests
     [Fact]
     public void InterstitialsShowAfterTheThirdAndFifthAnswerUnlessFreeOnesRemainOrTheGameIsAdFree()
     {
-        using (GameRun game = new GameRun(new { firstPlay = 1 }))
+        using (GameRun game = Play.Sarapan())
         {
-            game.WaitForScene("Home");
-            Play.OpenLevel(game, "Sarapan");
             GlobalScript global = GlobalScript.Instance;
             System.Func<int> shown = () => game.Log.Count(l => l.Contains("[YouAppi] showing wib_interstitial_ad"));
 
@@ -36,9 +34,8 @@ public class ServiceTests
     [Fact]
     public void LosingFocusAndQuittingSaveTheClocksAndScheduleTheReminders()
     {
-        using (GameRun game = new GameRun(new { firstPlay = 1 }))
+        using (GameRun game = Play.Home())
         {
-            game.WaitForScene("Home");
             Assert.True(game.Logged("[Unity Ads] initialize"));
             Assert.True(game.Logged("[AdMob] banner shown"));
             Assert.True(game.Logged("analytics: Progress / Total Soal Terjawab / 0000"));

@@ -24,8 +24,7 @@ public class TimeTrialTests
 
     static GameRun List(int coins = 100)
     {
-        GameRun game = new GameRun(FirstPackageDone(coins));
-        game.WaitForScene("Home");
+        GameRun game = Play.Home(FirstPackageDone(coins));
         game.Do("CategoryManager.OpenTimeTrial");
         game.WaitForScene("SelectLevelTimeTrial");
         return game;
@@ -120,9 +119,7 @@ public class TimeTrialListTests
 {
     static GameRun List(int coins = 100, object prefs = null)
     {
-        GameRun game = new GameRun(prefs ?? TimeTrialTests.FirstPackageDone(coins));
-        game.WaitForScene("Home");
-        return game;
+        return Play.Home(prefs ?? TimeTrialTests.FirstPackageDone(coins));
     }
 
     static void OpenList(GameRun game)

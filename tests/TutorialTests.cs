@@ -6,9 +6,8 @@ public class TutorialTests
     [Fact]
     public void TheTutorialIsPlayedFromTheFirstLaunchToHome()
     {
-        using (GameRun game = new GameRun())
+        using (GameRun game = Play.Tutorial())
         {
-            game.WaitForScene("Tutorial");
             TutorialManager guide = TutorialManager.Instance;
             Assert.Equal(10, GlobalScript.Instance.coinCurrentTutor);
             Assert.Equal("Udang", Play.Selected.answer_true.ToSentenceCase());
@@ -54,9 +53,8 @@ public class TutorialRuleTests
     [Fact]
     public void GuideStepsStopAtBothEndsAndTheLastHidesThePointer()
     {
-        using (GameRun game = new GameRun())
+        using (GameRun game = Play.Tutorial())
         {
-            game.WaitForScene("Tutorial");
             TutorialManager guide = TutorialManager.Instance;
 
             guide.PrevPointerPos();
@@ -80,9 +78,8 @@ public class TutorialRuleTests
     [Fact]
     public void TutorialCoinsGoToTheTutorialBalanceAndToTheRealOneOnlyBeforeTheFirstPlay()
     {
-        using (GameRun game = new GameRun())
+        using (GameRun game = Play.Tutorial())
         {
-            game.WaitForScene("Tutorial");
             GlobalScript global = GlobalScript.Instance;
             int real = global.coinCurrent;
 
@@ -110,9 +107,8 @@ public class TutorialRuleTests
     [Fact]
     public void BackWithNoPanelOpenShowsTheTutorialWarningAndBackClosesIt()
     {
-        using (GameRun game = new GameRun())
+        using (GameRun game = Play.Tutorial())
         {
-            game.WaitForScene("Tutorial");
             GameObject warning = CrosswordManager.Instance.tutorialWarningPanel;
 
             game.Do("back");

@@ -13,9 +13,8 @@ public class WardrobeTests
     [Fact]
     public void OutfitsAndHatsArePreviewedBoughtWornAndKeptAfterARestart()
     {
-        using (GameRun game = new GameRun(new { firstPlay = 1, lp = 100, ttSirup = 10 }))
+        using (GameRun game = Play.Home(new { firstPlay = 1, lp = 100, ttSirup = 10 }))
         {
-            game.WaitForScene("Home");
             WardrobeManager wardrobe = WardrobeManager.Instance;
             game.Do("WardrobeManager.ShowPanel");
             game.Wait(0.5f);
@@ -80,9 +79,8 @@ public class WardrobeTests
     {
         string saved = "[{\"isOwned\":true,\"isUsed\":false,\"effects\":[]},{\"isOwned\":true,\"isUsed\":true," +
                        "\"effects\":[{\"totalToday\":4,\"lastEffectUseDate\":\"2026-01-02T00:00:00\"}]},{\"isOwned\":true,\"effects\":[{}]}]";
-        using (GameRun game = new GameRun(new { firstPlay = 1, hatCollections = saved, hatIdOwned2 = 0 }))
+        using (GameRun game = Play.Home(new { firstPlay = 1, hatCollections = saved, hatIdOwned2 = 0 }))
         {
-            game.WaitForScene("Home");
             Hat[] hats = WardrobeManager.Instance.hats;
             Assert.True(hats[1].isOwned);
             Assert.True(hats[1].isUsed);

@@ -88,34 +88,24 @@ namespace AudienceNetwork
         }
     }
 
-    public class InterstitialAd : IDisposable
+    /// <summary>A full-screen unit: it fills on the next frame, and Show logs its impression.</summary>
+    public abstract class FullScreenAd : IDisposable
     {
         bool disposed;
-
-        public Action InterstitialAdDidLoad;
-        public Action<string> InterstitialAdDidFailWithError;
-        public Action InterstitialAdWillLogImpression;
-        public Action InterstitialAdDidClick;
-        public Action InterstitialAdDidClose;
-
-        public InterstitialAd(string placementId)
-        {
-        }
 
         public void Register(GameObject gameObject)
         {
         }
 
-        public void LoadAd()
+        protected void Load(string label, Action loaded, Action<string> failed)
         {
-            AdStandIn.Fill("interstitial", () => !disposed, () => InterstitialAdDidLoad?.Invoke(), InterstitialAdDidFailWithError);
+            AdStandIn.Fill(label, () => !disposed, loaded, failed);
         }
 
-        public bool Show()
+        protected bool Play(string label, Action impression)
         {
-            Debug.Log("[FB Ads stand-in] showing interstitial");
-            InterstitialAdWillLogImpression?.Invoke();
-            Host.After(UnityEngine.Advertisements.Advertisement.AdSeconds, () => InterstitialAdDidClose?.Invoke());
+            Debug.Log("[FB Ads stand-in] showing " + label);
+            impression?.Invoke();
             return true;
         }
 
@@ -125,40 +115,47 @@ namespace AudienceNetwork
         }
     }
 
-    public class RewardedVideoAd : IDisposable
+    public class InterstitialAd : FullScreenAd
     {
-        bool disposed;
+        public Action InterstitialAdDidLoad;
+        public Action<string> InterstitialAdDidFailWithError;
+        public Action InterstitialAdWillLogImpression;
+        public Action InterstitialAdDidClick;
 
-        public Action RewardedVideoAdDidLoad;
-        public Action<string> RewardedVideoAdDidFailWithError;
-        public Action RewardedVideoAdWillLogImpression;
-        public Action RewardedVideoAdDidClick;
-        public Action RewardedVideoAdDidClose;
-
-        public RewardedVideoAd(string placementId)
-        {
-        }
-
-        public void Register(GameObject gameObject)
+        public InterstitialAd(string placementId)
         {
         }
 
         public void LoadAd()
         {
-            AdStandIn.Fill("rewarded video", () => !disposed, () => RewardedVideoAdDidLoad?.Invoke(), RewardedVideoAdDidFailWithError);
+            Load("interstitial", () => InterstitialAdDidLoad?.Invoke(), InterstitialAdDidFailWithError);
         }
 
         public bool Show()
         {
-            Debug.Log("[FB Ads stand-in] showing rewarded video");
-            RewardedVideoAdWillLogImpression?.Invoke();
-            Host.After(UnityEngine.Advertisements.Advertisement.AdSeconds, () => RewardedVideoAdDidClose?.Invoke());
-            return true;
+            return Play("interstitial", InterstitialAdWillLogImpression);
+        }
+    }
+
+    public class RewardedVideoAd : FullScreenAd
+    {
+        public Action RewardedVideoAdDidLoad;
+        public Action<string> RewardedVideoAdDidFailWithError;
+        public Action RewardedVideoAdWillLogImpression;
+        public Action RewardedVideoAdDidClick;
+
+        public RewardedVideoAd(string placementId)
+        {
         }
 
-        public void Dispose()
+        public void LoadAd()
         {
-            disposed = true;
+            Load("rewarded video", () => RewardedVideoAdDidLoad?.Invoke(), RewardedVideoAdDidFailWithError);
+        }
+
+        public bool Show()
+        {
+            return Play("rewarded video", RewardedVideoAdWillLogImpression);
         }
     }
 }

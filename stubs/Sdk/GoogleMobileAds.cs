@@ -121,14 +121,21 @@ namespace GoogleMobileAds.Api
         {
         }
 
-        protected void Opening()
+        /// <summary>Plays a loaded ad: opening now, closed after the ad's seconds; played says if it was watched.</summary>
+        protected void Play(Action opened, Action<bool> played)
         {
+            if (!IsLoaded()) return;
+            loaded = false;
+            bool skipped = AdStandIn.ViewerSkips;
+            Debug.Log("[AdMob] showing " + label);
             OnAdOpening?.Invoke(this, EventArgs.Empty);
-        }
-
-        protected void Closed()
-        {
-            OnAdClosed?.Invoke(this, EventArgs.Empty);
+            opened?.Invoke();
+            Host.After(UnityEngine.Advertisements.Advertisement.AdSeconds, () =>
+            {
+                played?.Invoke(!skipped);
+                Debug.Log("[AdMob] " + label + " closed" + (skipped ? " (skipped)" : ""));
+                OnAdClosed?.Invoke(this, EventArgs.Empty);
+            });
         }
 
         public void Destroy()
@@ -171,15 +178,7 @@ namespace GoogleMobileAds.Api
 
         public void Show()
         {
-            if (!IsLoaded()) return;
-            loaded = false;
-            Debug.Log("[AdMob] showing " + label);
-            Opening();
-            Host.After(UnityEngine.Advertisements.Advertisement.AdSeconds, () =>
-            {
-                Debug.Log("[AdMob] " + label + " closed");
-                Closed();
-            });
+            Play(null, null);
         }
     }
 
@@ -212,18 +211,8 @@ namespace GoogleMobileAds.Api
 
         public void Show()
         {
-            if (!IsLoaded()) return;
-            loaded = false;
-            Debug.Log("[AdMob] showing " + label);
-            Opening();
-            OnAdStarted?.Invoke(this, EventArgs.Empty);
-            bool skipped = AdStandIn.ViewerSkips;
-            Host.After(UnityEngine.Advertisements.Advertisement.AdSeconds, () =>
-            {
-                if (!skipped) OnAdRewarded?.Invoke(this, new Reward { Type = "reward", Amount = 1 });
-                Debug.Log("[AdMob] " + label + " closed" + (skipped ? " (skipped)" : ""));
-                Closed();
-            });
+            Play(() => OnAdStarted?.Invoke(this, EventArgs.Empty),
+                 watched => { if (watched) OnAdRewarded?.Invoke(this, new Reward { Type = "reward", Amount = 1 }); });
         }
     }
 }

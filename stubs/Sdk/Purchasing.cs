@@ -46,11 +46,6 @@ namespace UnityEngine.Purchasing
         Unknown
     }
 
-    public class ProductDefinition
-    {
-        public string id;
-    }
-
     public class ProductMetadata
     {
         public decimal localizedPrice;
@@ -59,7 +54,6 @@ namespace UnityEngine.Purchasing
 
     public class Product
     {
-        public ProductDefinition definition;
         public ProductMetadata metadata;
     }
 
@@ -111,11 +105,7 @@ namespace UnityEngine.Purchasing
 
             void AddProduct(string id, decimal price)
             {
-                catalogue[id] = new Product
-                {
-                    definition = new ProductDefinition { id = id },
-                    metadata = new ProductMetadata { localizedPrice = price }
-                };
+                catalogue[id] = new Product { metadata = new ProductMetadata { localizedPrice = price } };
             }
 
             public Product GetProduct(string productID)

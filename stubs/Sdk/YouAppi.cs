@@ -10,7 +10,6 @@ namespace YouAPPiSDK.Api
 {
     public class AdUnitEventArg : EventArgs
     {
-        public string _adUnitId;
     }
 
     public class ErrorEventArgs : EventArgs
@@ -79,7 +78,7 @@ namespace YouAPPiSDK.Api
             this.zoneId = zoneId;
         }
 
-        protected AdUnitEventArg Arg { get { return new AdUnitEventArg { _adUnitId = zoneId }; } }
+        protected AdUnitEventArg Arg { get { return new AdUnitEventArg(); } }
 
         public bool isAvailable()
         {

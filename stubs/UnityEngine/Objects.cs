@@ -20,11 +20,6 @@ namespace UnityEngine
             set { objectName = value; }
         }
 
-        public int GetInstanceID()
-        {
-            return System.Runtime.CompilerServices.RuntimeHelpers.GetHashCode(this);
-        }
-
         internal static bool IsNull(Object o)
         {
             return ReferenceEquals(o, null) || o.destroyed;
@@ -104,18 +99,11 @@ namespace UnityEngine
         internal bool isAsset;
         internal bool placeholder;
 
-        public GameObject() : this("New Game Object") { }
-
         public GameObject(string name)
         {
             this.name = name;
             AttachComponent(new RectTransform());
             Host.AddRoot(this);
-        }
-
-        public GameObject(string name, params Type[] componentTypes) : this(name)
-        {
-            foreach (Type t in componentTypes) AddComponent(t);
         }
 
         public Transform transform { get { return (Transform)components[0]; } }
@@ -198,7 +186,7 @@ namespace UnityEngine
             return (T)(object)GetComponent(typeof(T));
         }
 
-        public Component GetComponent(Type type)
+        internal Component GetComponent(Type type)
         {
             Component c = GetComponentNoAdd(type);
             if (c == null && placeholder && typeof(Component).IsAssignableFrom(type) && !type.IsAbstract)
@@ -218,7 +206,7 @@ namespace UnityEngine
             return GetComponentInChildren<T>(false);
         }
 
-        public T GetComponentInChildren<T>(bool includeInactive)
+        internal T GetComponentInChildren<T>(bool includeInactive)
         {
             foreach (Transform t in transform.Hierarchy())
             {
@@ -305,24 +293,9 @@ namespace UnityEngine
             return gameObject.GetComponent<T>();
         }
 
-        public Component GetComponent(Type type)
-        {
-            return gameObject.GetComponent(type);
-        }
-
-        internal T[] GetComponents<T>()
-        {
-            return gameObject.GetComponents<T>();
-        }
-
         public T GetComponentInChildren<T>()
         {
             return gameObject.GetComponentInChildren<T>();
-        }
-
-        public T GetComponentInChildren<T>(bool includeInactive)
-        {
-            return gameObject.GetComponentInChildren<T>(includeInactive);
         }
 
         public T GetComponentInParent<T>()
@@ -470,7 +443,7 @@ namespace UnityEngine
             }
         }
 
-        public bool isActiveAndEnabled
+        internal bool isActiveAndEnabled
         {
             get { return enabled && gameObject != null && gameObject.activeInHierarchy; }
         }

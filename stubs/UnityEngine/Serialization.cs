@@ -18,13 +18,7 @@ namespace UnityEngine
         internal static T Instantiate<T>(T original, Transform parent) where T : Object
         {
             if (original == null) throw new ArgumentException("The Object you want to instantiate is null.");
-            GameObject source = original as GameObject ?? (original as Component)?.gameObject;
-            if (source == null)
-            {
-                T copy = (T)MemberwiseClone(original);
-                copy.name = original.name + "(Clone)";
-                return copy;
-            }
+            GameObject source = original as GameObject ?? ((Component)(Object)original).gameObject;
 
             Dictionary<Object, Object> map = new Dictionary<Object, Object>();
             Host.deferLifecycle++;
@@ -45,11 +39,6 @@ namespace UnityEngine
             }
             Host.FlushActivation();
             return (T)map[original];
-        }
-
-        static object MemberwiseClone(object o)
-        {
-            return typeof(object).GetMethod("MemberwiseClone", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(o, null);
         }
 
         static GameObject CloneObject(GameObject source, Dictionary<Object, Object> map)

@@ -11,7 +11,7 @@ namespace UnityEngine
 {
     public class RectOffset
     {
-        public int left, right, top, bottom;
+        public int left;
     }
 }
 
@@ -35,11 +35,6 @@ namespace UnityEngine.Events
             listeners.Add(call);
         }
 
-        public void RemoveAllListeners()
-        {
-            listeners.Clear();
-        }
-
         public void Invoke()
         {
             foreach (UnityAction call in listeners.ToList()) call();
@@ -60,11 +55,6 @@ namespace UnityEngine.Events
         public void AddListener(UnityAction<T0> call)
         {
             listeners.Add(call);
-        }
-
-        public void RemoveAllListeners()
-        {
-            listeners.Clear();
         }
 
         public void Invoke(T0 arg0)
@@ -132,23 +122,7 @@ namespace UnityEngine.UI
 
     public class Toggle : Selectable
     {
-        public class ToggleEvent : UnityEvent<bool>
-        {
-        }
-
-        public ToggleEvent onValueChanged = new ToggleEvent();
-        bool on = true;
-
-        public bool isOn
-        {
-            get { return on; }
-            set
-            {
-                if (on == value) return;
-                on = value;
-                onValueChanged.Invoke(value);
-            }
-        }
+        public bool isOn { get; set; } = true;
     }
 
     public class InputField : Selectable
@@ -160,7 +134,6 @@ namespace UnityEngine.UI
     {
         public bool horizontal = true;
         public bool vertical = true;
-        public RectTransform content;
         RectTransform viewportRef;
         float horizontalPosition, verticalPosition = 1f;
 
