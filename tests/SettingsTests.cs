@@ -125,6 +125,7 @@ public class SettingsTests
             Assert.False(RatePanel.Instance.ratePanel.activeSelf);
 
             game.Do("back");
+            game.Wait(1);
             Assert.True(ExitPanel.Instance.exitPanel.activeSelf);
             game.Do("back");
             game.Wait(0.5f);

@@ -68,6 +68,8 @@ public class WardrobeTests
                 Assert.True(again.wardrobes[1].isOwned);
                 Assert.True(again.hats[1].isOwned);
                 Assert.False(again.wardrobes[2].isOwned);
+                Assert.Equal("skin jas_hitam [costume-topi=costume-topi/topi0002]", Worn(RatePanel.Instance.solmeLioSpineAnimation));
+                Assert.Equal("skin jas_hitam [costume-topi=costume-topi/topi0002]", Worn(RewardPanel.Instance.solmeLioSpineAnimation));
                 Play.OpenLevel(later, "Sarapan");
                 Assert.Equal("skin jas_hitam [costume-topi=costume-topi/topi0002]", Worn(CrosswordManager.Instance.mainSpineAnimation.GetComponent<SkeletonAnimation>()));
             }

@@ -275,7 +275,7 @@ namespace UnityEngine
             if (inject != null) Guard(inject);
             injected = null;
 
-            foreach (MonoBehaviour mb in behaviours.ToList())
+            foreach (MonoBehaviour mb in UpdateOrder())
             {
                 if (mb.destroyed || !mb.started || !mb.isActiveAndEnabled || mb.gameObject.InAsset) continue;
                 CallMessage(mb, "Update");
@@ -285,7 +285,7 @@ namespace UnityEngine
             RunTimed();
             DG.Tweening.DOTween.Step(FrameTime);
 
-            foreach (MonoBehaviour mb in behaviours.ToList())
+            foreach (MonoBehaviour mb in UpdateOrder())
             {
                 if (mb.destroyed || !mb.started || !mb.isActiveAndEnabled || mb.gameObject.InAsset) continue;
                 CallMessage(mb, "LateUpdate");
@@ -293,6 +293,12 @@ namespace UnityEngine
 
             escapeUp = false;
             EndOfFrame();
+        }
+
+        /// <summary>The loaded scene's behaviours first, then the DontDestroyOnLoad ones.</summary>
+        static List<MonoBehaviour> UpdateOrder()
+        {
+            return behaviours.OrderBy(mb => mb.gameObject.transform.root.gameObject.dontDestroyOnLoad).ToList();
         }
 
         static void Guard(Action a)
@@ -533,7 +539,7 @@ namespace UnityEngine
                     continue;
                 }
                 object y = top.Current;
-                if (y is IEnumerator nested && !(y is AsyncOperation))
+                if (y is IEnumerator nested && !(y is AsyncOperation) && !(y is CustomYieldInstruction))
                 {
                     co.stack.Push(nested);
                     continue;
@@ -566,6 +572,9 @@ namespace UnityEngine
                         break;
                     case AsyncOperation op:
                         ready = op.isDone;
+                        break;
+                    case CustomYieldInstruction until:
+                        ready = !until.keepWaiting;
                         break;
                     default:
                         ready = frameCount > co.waitFrame;
