@@ -234,6 +234,8 @@ public static class Scenes
         Transform canvas = Canvas();
         Header(canvas, "Home");
         AddWardrobe(canvas);
+        AddRatePanel(canvas);
+        AddRewardPanel(canvas);
         AddCoinWarning(canvas);
         AddInfoConvert(canvas);
         AddIap(canvas);
@@ -244,7 +246,11 @@ public static class Scenes
         TimeTrialLevelManager list = Obj("TimeTrialLevelManager", canvas).AddComponent<TimeTrialLevelManager>();
         list.panelLevel = Obj("panelLevel", list.transform).transform;
         list.timeTrialButton = ChallengeButtonPrefab();
+        list.panelMerdeka = Obj("panelMerdeka", list.transform);
         list.panelConvertCoin = Panel("panelConvertCoin", list.transform);
+        Host.PlaceholderParent(list, list.panelMerdeka.transform, "panelScroll", "btnConvertBendera", "btnConvertGaruda", "textBendera", "textGaruda");
+        Host.PlaceholderParent(list, Content(list.panelConvertCoin), "btnYes", "btnNo", "btnKurang", "iconMerdeka", "iconMerdekaKurang",
+                               "convertCoinText", "convertMerdekaText");
         Host.LeaveNull(list, "timeTrialSpecialButton", "ttButton", "levelButton");
 
         RestockHelp restock = Obj("RestockHelp", canvas).AddComponent<RestockHelp>();
@@ -607,6 +613,7 @@ public static class Scenes
         challenge.rewardPoints = new[] { 5, 3, 10 };
         RewardTiers(challenge.progressPanel.transform, out challenge.rewardObjects, out challenge.rewardImages,
                     out challenge.rewardPointTexts, out challenge.checkPointScoreTexts, out challenge.checkOverlays);
+        challenge.rewardImages = challenge.rewardImages.Append(Obj("rewardImage", challenge.progressPanel.transform).AddComponent<Image>()).ToArray();
         Host.LeaveNull(challenge, "doubleSyrupSticker", "checkImage");
         return challenge;
     }
@@ -759,6 +766,24 @@ public static class Scenes
         wardrobe.wardrobePanel = Panel("wardrobePanel", wardrobe.transform);
         Transform content = Content(wardrobe.wardrobePanel);
         Host.PlaceholderParent(wardrobe, content);
+
+        // Each tab's list and info panel, with the parts that the inspector groups under them.
+        wardrobe.scrollJas = Obj("scrollJas", content);
+        wardrobe.scrollJas.AddComponent<ScrollRect>();
+        wardrobe.scrollTopi = Obj("scrollTopi", content);
+        wardrobe.scrollTopi.AddComponent<ScrollRect>();
+        wardrobe.PanelInfoJas = Obj("PanelInfoJas", content);
+        wardrobe.PanelInfoTopi = Obj("PanelInfoTopi", content);
+        Host.PlaceholderParent(wardrobe, wardrobe.scrollJas.transform, "wardrobeButtons");
+        Host.PlaceholderParent(wardrobe, wardrobe.scrollTopi.transform, "hatButtons");
+        Host.PlaceholderParent(wardrobe, wardrobe.PanelInfoJas.transform, "buyCoinBtn", "buyBedugBtn", "buyKetupatBtn", "buyBenderaBtn",
+                               "claimBtn", "useBtn", "bedugInfo", "ketupatInfo", "wardrobeNameText", "eventText");
+        Host.PlaceholderParent(wardrobe, wardrobe.PanelInfoTopi.transform, "buyHatSyrupBtn", "buyHatDonatBtn", "buyHatGarudaBtn",
+                               "buyHatMicBtn", "buyHatTanganBtn", "claimHatBtn", "useHatBtn", "effectInfo", "conditionInfo", "syrupInfo",
+                               "donatInfo", "panelEfekTitle", "panelEfekKoin", "panelEfekSirup", "separator", "hatNameText", "conditionText");
+        wardrobe.buyIapBtn = Obj("buyIapBtn", wardrobe.PanelInfoJas.transform).AddComponent<IAPButton>();
+        wardrobe.buyIapBtn.productId = "wardrobe.special";
+        wardrobe.buyIapBtn.onPurchaseComplete.AddListener(product => wardrobe.BuyWardrobeIAP());
         wardrobe.solmeLioSpineAnimation = Character("solmeLio", wardrobe.transform).GetComponent<SkeletonAnimation>();
         wardrobe.selectedColor = new Color(1f, 0.75f, 0f);
         wardrobe.unselectedColor = Color.white;

@@ -22,10 +22,9 @@ public class HomeTests
         {
             PackageButton[] buttons = game.All<PackageButton>();
             Assert.Equal(new[] { "0", "1", "2", "0", "1", "2" }, buttons.Select(b => b.textTitle.text));
-            Assert.True(buttons[0].isOpen);
-            Assert.True(buttons[0].playIcon.activeSelf);
-            Assert.Equal(new[] { "-5", "0", "5", "10", "15" }, buttons.Skip(1).Select(b => b.textGift.text));
-            Assert.Equal("gift color", buttons[1].lockIcon.GetComponent<Image>().sprite.name);
+            Assert.Equal(new[] { true, true, true, false, false, false }, buttons.Select(b => b.isOpen));
+            Assert.True(buttons[2].playIcon.activeSelf);
+            Assert.Equal(new[] { "5", "10", "15" }, buttons.Skip(3).Select(b => b.textGift.text));
             Assert.Equal("gift grey", buttons[3].lockIcon.GetComponent<Image>().sprite.name);
 
             game.Do("CategoryManager.OpenTimeTrial");

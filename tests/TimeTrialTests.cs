@@ -55,6 +55,8 @@ public class TimeTrialTests
             Assert.True(challenges[0].isOpen);
             Assert.False(challenges[1].isOpen);
             Assert.Equal("5", challenges[0].rewardPointTexts[0].text);
+            Assert.Equal(new[] { "koin", "sirup", "koin", "koin" }, challenges[0].rewardImages.Select(i => i.sprite.name));
+            Assert.False(TimeTrialLevelManager.Instance.btnConvertBendera.activeInHierarchy);
 
             game.Do("@\"Tantangan 1\" TimeTrialButton.OnClick");
             game.WaitForScene("Time Trial");
@@ -273,6 +275,21 @@ public class TimeTrialListTests
                 later.WaitForScene("Home");
                 Assert.False(GlobalScript.Instance.timeTrialEvents[0].rewards[0].isClaimed);
             }
+        }
+    }
+
+    [Fact]
+    public void AHatBoughtOnTheListIsWornByItsPanelsCharacters()
+    {
+        JObject prefs = JObject.FromObject(TimeTrialTests.FirstPackageDone());
+        prefs["ttSirup"] = 3;
+        using (GameRun game = List(100, prefs))
+        {
+            OpenList(game);
+            game.Do("WardrobeManager.ShowPanel", "WardrobeManager.SetTab 1", "WardrobeManager.ChangeHat 1", "WardrobeManager.BuyHatSirup");
+            game.Wait(0.1f);
+            Assert.Equal("skin kemeja_putih [costume-topi=costume-topi/topi0002]", RatePanel.Instance.solmeLioSpineAnimation.skeleton.ToString());
+            Assert.Equal("skin kemeja_putih [costume-topi=costume-topi/topi0002]", RewardPanel.Instance.solmeLioSpineAnimation.skeleton.ToString());
         }
     }
 

@@ -19,6 +19,8 @@ public class WardrobeTests
             game.Do("WardrobeManager.ShowPanel");
             game.Wait(0.5f);
             Assert.Equal("skin kemeja_putih [costume-topi=costume-topi/topi0001]", Worn(wardrobe.solmeLioSpineAnimation));
+            Assert.True(wardrobe.wardrobeButtons[2].activeInHierarchy && wardrobe.useBtn.gameObject.activeInHierarchy);
+            Assert.False(wardrobe.hatButtons[2].activeInHierarchy || wardrobe.useHatBtn.gameObject.activeInHierarchy);
 
             game.Do("WardrobeManager.ChangeWardrobe 1");
             Assert.Equal("skin jas_hitam [costume-topi=costume-topi/topi0001]", Worn(wardrobe.solmeLioSpineAnimation));
@@ -37,10 +39,13 @@ public class WardrobeTests
             Assert.True(CoinWarningPanel.Instance.warningPanel.activeSelf);
             Assert.False(wardrobe.wardrobes[2].isOwned);
             Assert.Equal(50, GlobalScript.Instance.coinCurrent);
-            game.Do("CoinWarningPanel.ClosePanel", "WardrobeManager.ChangeWardrobe 1");
+            game.Do("CoinWarningPanel.ClosePanel", "@buyIapBtn IAPButton.PurchaseProduct", "WardrobeManager.ChangeWardrobe 1");
+            Assert.True(game.Logged("purchase unpaid: wardrobe.special"));
             game.Wait(0.5f);
 
             game.Do("WardrobeManager.SetTab 1", "WardrobeManager.ChangeHat 2");
+            Assert.False(wardrobe.wardrobeButtons[0].activeInHierarchy || wardrobe.useBtn.gameObject.activeInHierarchy);
+            Assert.True(wardrobe.hatButtons[0].activeInHierarchy);
             Assert.False(wardrobe.buyHatSyrupBtn.interactable);
             Assert.True(wardrobe.conditionText.gameObject.activeSelf);
             Assert.Equal("Dapat dibeli setelah memiliki Topi Koki", wardrobe.conditionText.text);

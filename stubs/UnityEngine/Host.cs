@@ -136,10 +136,13 @@ namespace UnityEngine
             SceneFiller.LeaveNull(c, fields);
         }
 
-        /// <summary>Where the placeholders of a component's null fields go (its own object by default).</summary>
-        public static void PlaceholderParent(Component c, Transform parent)
+        /// <summary>
+        /// Where the placeholders of a component's null fields go (its own object by default); with
+        /// fields named, where those fields' placeholders go.
+        /// </summary>
+        public static void PlaceholderParent(Component c, Transform parent, params string[] fields)
         {
-            SceneFiller.PlaceholderParent(c, parent);
+            SceneFiller.PlaceholderParent(c, parent, fields);
         }
 
         internal static Transform MakePlaceholderChild(Transform parent, string childName)

@@ -111,17 +111,20 @@ namespace UnityEngine
         static readonly HashSet<Component> filled = new HashSet<Component>();
         static readonly Dictionary<Component, HashSet<string>> leftNull = new Dictionary<Component, HashSet<string>>();
         static readonly Dictionary<Component, Transform> placeholderParents = new Dictionary<Component, Transform>();
+        static readonly Dictionary<(Component, string), Transform> fieldParents = new Dictionary<(Component, string), Transform>();
 
         internal static void Reset()
         {
             filled.Clear();
             leftNull.Clear();
             placeholderParents.Clear();
+            fieldParents.Clear();
         }
 
-        internal static void PlaceholderParent(Component c, Transform parent)
+        internal static void PlaceholderParent(Component c, Transform parent, string[] fields)
         {
-            placeholderParents[c] = parent;
+            if (fields.Length == 0) placeholderParents[c] = parent;
+            foreach (string f in fields) fieldParents[(c, f)] = parent;
         }
 
         internal static void LeaveNull(Component c, string[] fields)
@@ -166,7 +169,8 @@ namespace UnityEngine
             {
                 if (skip != null && skip.Contains(f.Name)) continue;
                 object value = f.GetValue(target);
-                object result = FillValue(f.FieldType, value, f.Name, owner, depth);
+                Transform parent = target is Component c && fieldParents.TryGetValue((c, f.Name), out Transform p) ? p : owner;
+                object result = FillValue(f.FieldType, value, f.Name, parent, depth);
                 if (!ReferenceEquals(result, value)) f.SetValue(target, result);
             }
         }
