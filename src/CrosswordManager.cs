@@ -1001,6 +1001,7 @@ public class CrosswordManager : MonoBehaviour
         helpText.text = "Buka Huruf";
         helpCoinText.text = GlobalScript.Instance.coinReveal.ToString();
         videoAdButton.SetActive(true);
+        payCoinButton.GetComponent<Button>().interactable = true;
 
         helpText.gameObject.SetActive(false);
         helpText.gameObject.SetActive(true);

@@ -198,6 +198,7 @@ public class RestockHelp : MonoBehaviour{
     }
 
     public void RestockSkipAds(){
+        CloseAdsWarningPanel();
         int cost = 0;
         int val = 1;
         RestockSkip(cost, val);
@@ -247,6 +248,7 @@ public class RestockHelp : MonoBehaviour{
     }
 
     public void RestockExtendAds(){
+        CloseAdsWarningPanel();
         int cost = 0;
         int val = 1;
         RestockExtend(cost, val);

@@ -1663,6 +1663,7 @@ public class TimeTrialManager : MonoBehaviour
 
 	public void HelpExtendViaAds ()
 	{
+		CloseAdsWarningPanel();
 		AnalyticsManager.Instance.LogTimeTrialExtendTimeUsage(ttEvent.isSpecial ? -99 : ttEvent.id, "iklan");
 
 		if (PlayerPrefs.GetInt(AnalyticsManager.Instance.prefFirstUseTimeExtend) == 0)

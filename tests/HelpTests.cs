@@ -48,6 +48,14 @@ public class HelpTests
 
             game.Do("CrosswordManager.OnClick_SolveQuestion");
             Assert.False(CrosswordManager.Instance.payCoinButton.GetComponent<Button>().interactable);
+            game.Wait(1);
+            Assert.False(Player.Execute("@\"50\" CrosswordManager.OnClick_PayHelp"));
+            game.Do("CrosswordManager.CloseHelpConfirmPanel");
+            game.Wait(1);
+            game.Do("CrosswordManager.OnClick_RevealLetter");
+            game.Wait(1);
+            game.Do("@\"1\" CrosswordManager.OnClick_PayHelp");
+            Assert.Equal(60 - 50 + 1 - 1, GlobalScript.Instance.coinCurrent);
         }
     }
 

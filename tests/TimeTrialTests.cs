@@ -193,9 +193,17 @@ public class TimeTrialListTests
             Assert.Equal(2, global.totalHelpExtend);
             Assert.Equal(6, global.coinCurrent);
 
+            RestockHelp restock = RestockHelp.Instance;
             game.Do("RestockHelp.ShowRestockExtend", "RestockHelp.OnClick_PayAds extend");
             game.Wait(2);
             Assert.Equal(3, global.totalHelpExtend);
+            Assert.False(restock.videoAdsWarningPanel.activeSelf);
+            Assert.True(restock.videoAdButtonExtend.GetComponent<Button>().interactable);
+            game.Do("RestockHelp.ShowRestockSkip", "RestockHelp.OnClick_PayAds skip");
+            game.Wait(2);
+            Assert.Equal(4, global.totalHelpSkip);
+            Assert.False(restock.videoAdsWarningPanel.activeSelf);
+            Assert.True(restock.videoAdButtonSkip.GetComponent<Button>().interactable);
 
             global.totalHelpSkip = 0;
             list.skipNextRechargeDate = DateTime.Now.AddSeconds(1.5);
@@ -323,6 +331,12 @@ public class TimeTrialListTests
             game.Do("TimeTrialManager.HelpExtendViaCoin");
             Assert.True(IapManager.Instance.iapPanel.activeSelf);
             Assert.False(TimeTrialManager.Instance.alreadyExtend);
+
+            game.Do("IapManager.ClosePanel", "TimeTrialManager.OnClick_PayAds");
+            Assert.Equal("Memuat iklan", TimeTrialManager.Instance.videoAdsStatusText.text);
+            game.Wait(2);
+            Assert.True(TimeTrialManager.Instance.alreadyExtend);
+            Assert.False(TimeTrialManager.Instance.videoAdsWarningPanel.activeSelf);
         }
     }
 }

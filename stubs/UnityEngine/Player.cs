@@ -121,9 +121,13 @@ namespace UnityEngine
             if (targetText != null)
             {
                 List<Component> candidates = ActiveComponents(type).Where(c => ShowsText(c.transform, targetText)).ToList();
+                // Else a button showing the text, wired to the method on the active component of that type.
+                if (candidates.Count == 0) candidates = ActiveComponents(typeof(Button)).Where(c => ShowsText(c.transform, targetText)).ToList();
                 if (candidates.Count == 0) return Fail("no active " + type.Name + " showing \"" + targetText + "\"");
                 target = candidates.FirstOrDefault(c => TappablePath(c, targetText));
                 if (target == null) return Fail(type.Name + " showing \"" + targetText + "\" is not interactable");
+                if (!type.IsInstanceOfType(target)) target = ActiveComponents(type).FirstOrDefault();
+                if (target == null) return Fail("no active " + type.Name);
             }
             else if (targetName != null)
             {
