@@ -104,6 +104,7 @@ public class AtlasRegionAttacher : MonoBehaviour {
 			return;
 
 		float scale = skeletonRenderer.skeletonDataAsset.scale;
+		skeletonRenderer.Skeleton.SetSlotsToSetupPose();
 		foreach (SlotRegionPair pair in attachments) {
 			Slot slot = skeletonRenderer.Skeleton.FindSlot(pair.slot);
 			Attachment originalAttachment = slot.Attachment;
@@ -124,6 +125,5 @@ public class AtlasRegionAttacher : MonoBehaviour {
 			else
 				slot.Attachment = region.ToRegionAttachment(region.name, scale);
 		}
-		skeletonRenderer.Skeleton.SetSlotsToSetupPose();
 	}
 }

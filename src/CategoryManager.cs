@@ -106,9 +106,9 @@ public class CategoryManager : MonoBehaviour
         GlobalScript.Instance.eventPackages.Clear();
 
         int iEvent = 0;
+        int categoryProgress = 0;
         foreach (var category in categories)
         {
-            int categoryProgress = 0;
             int xword = 0;
             int newPackage = 0;
             foreach (var package in category.package)
@@ -171,8 +171,8 @@ public class CategoryManager : MonoBehaviour
                 }
             }
 
-            // Halving assumes two event packages at 100 each, so 200 maps to 100. This is
-            // overwritten for every category, so only the last category's value survives.
+            // Halving assumes two event packages at 100 each, so 200 maps to 100. categoryProgress
+            // adds up over the categories, so the last category's value holds every event package.
             GlobalScript.Instance.eventProgress = categoryProgress / 2f;
             if (GlobalScript.Instance.eventProgress == 100)
             {

@@ -21,7 +21,7 @@ public class ChallengeNotifPanel : MonoBehaviour {
 	Image overlayImage;
 	Transform panel;
 
-	void Start () {
+	void Awake () {
 		Instance = this;
 		overlayImage = notifPanel.GetComponent<Image>();
 		panel = notifPanel.transform.GetChild(0);

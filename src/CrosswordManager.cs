@@ -198,16 +198,17 @@ public class CrosswordManager : MonoBehaviour
 
         completePanel.SetActive(false);
 
-        // The grid is built before bonusCoinTotal is computed below; the coroutine has no yield
-        // before its end, so it runs to SavePlayerPrefs within this call.
+        // Early packages (position 4 or below) triple the completion bonus. Example: 12 questions
+        // gives 36 coins, or 12 after that.
+        bonusCoinTotal = packageCount <= 4 ? crossword.totalQuestion(false)*3 : crossword.totalQuestion(false);
+
+        // bonusCoinTotal is set before the grid is built, since the coroutine has no yield before
+        // its end and may pay the completion bonus within this call.
         StartCoroutine(GenerateCrossword(crossword, false));
 
         helpConfirmPanel.SetActive(false);
         solveAnswerPanel.SetActive(false);
 
-        // Early packages (position 4 or below) triple the completion bonus. Example: 12 questions
-        // gives 36 coins, or 12 after that.
-        bonusCoinTotal = packageCount <= 4 ? crossword.totalQuestion(false)*3 : crossword.totalQuestion(false);
         if(!tutorialMode)
         {
             bonusCoinText.text = bonusCoinTotal.ToString();
@@ -1180,13 +1181,13 @@ public class CrosswordManager : MonoBehaviour
                 {
                     if (cell.GetComponent<CellScript>().isOpen && q.cells.Contains(cell))
                     {
-                        // Only an underscore is replaced, so a letter cannot be struck from the
-                        // pool twice.
+                        // Only an underscore is replaced, and only the new letter is struck, so a
+                        // letter cannot be struck from the pool twice.
                         if (interQuestion.openText[j].ToString() == "_")
                         {
                             interQuestion.openText =
                                 interQuestion.openText.EditCharAt(cell.GetComponentInChildren<Text>().text, j);
-                            interQuestion.answerChars = CheckOpenText(interQuestion.openText,
+                            interQuestion.answerChars = CheckOpenText(cell.GetComponentInChildren<Text>().text,
                                                                       interQuestion.answerChars);
                         }
                     }
@@ -2536,8 +2537,8 @@ public class CrosswordManager : MonoBehaviour
             coinValue = 3;
         }
 
-        // The coin's parent cell's first listed question is the one it was placed for.
-        int id = coinObject.transform.parent.gameObject.GetComponent<CellScript>().questionList[0];
+        // The question the coin was placed for holds it as its bonusCoin.
+        int id = crossword.question.FindIndex(q => q.bonusCoin == coinObject);
         crossword.question[id].bonusClaimed = true;
 
         // The coin is reparented before flying, so it is not drawn or clipped under the cell.

@@ -182,6 +182,8 @@ public class GoogleMobileAdsScript : MonoBehaviour {
 		// reward callback will fire.
 		if (rewardBasedVideo.IsLoaded()) {
 			requestType = reqType;
+			// A claim left by an interstitial video must not pay for this one.
+			rewardClaimed = false;
 			rewardBasedVideo.Show();
 			print ("Show Rewarded Video " + reqType);
 		}
@@ -362,9 +364,7 @@ public class GoogleMobileAdsScript : MonoBehaviour {
 				break;
 			case "extend":
 				if (!rewardClaimed) {
-					// Skipped extend, skip and extendOffer videos all show their warning on the
-					// refresh panel.
-					RefreshTimeTrialPanel.Instance.ShowAdsWarningPanel("skipped");
+					RestockHelp.Instance.ShowAdsWarningPanel("skipped");
 					
 				} else {
 					RestockHelp.Instance.RestockExtendAds();
@@ -372,7 +372,7 @@ public class GoogleMobileAdsScript : MonoBehaviour {
 				break;
 			case "skip":
 				if (!rewardClaimed) {
-					RefreshTimeTrialPanel.Instance.ShowAdsWarningPanel("skipped");
+					RestockHelp.Instance.ShowAdsWarningPanel("skipped");
 					
 				} else {
 					RestockHelp.Instance.RestockSkipAds();
@@ -380,7 +380,7 @@ public class GoogleMobileAdsScript : MonoBehaviour {
 				break;
 			case "extendOffer":
 				if (!rewardClaimed) {
-					RefreshTimeTrialPanel.Instance.ShowAdsWarningPanel("skipped");
+					TimeTrialManager.Instance.ShowAdsWarningPanel("skipped");
 				} else {
 					TimeTrialManager.Instance.HelpExtendViaAds();
 				}

@@ -145,6 +145,7 @@ public class IapManager : MonoBehaviour
             this.iapPanel.SetActive(false);
             this.iapPanel.transform.GetChild(0).localPosition = pos;
             iapPanel.GetComponent<Image>().color = new Color(0, 0, 0, currentAlpha);
+            GlobalScript.Instance.panelActive = false;
         });
     }
 

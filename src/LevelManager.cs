@@ -56,7 +56,7 @@ public class LevelManager : MonoBehaviour
 		int progress = 0;
 		int progressTotal = 0;
 
-		foreach (Crossword crossword in package.crossword) {
+		foreach (Crossword crossword in new List<Crossword> (package.crossword)) {
 
 			// Crosswords with no questions yet are loaded from Resources at
 			// crosswords/category{c}/package{p}/tts{index}.

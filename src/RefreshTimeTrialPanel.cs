@@ -355,7 +355,8 @@ public class RefreshTimeTrialPanel : MonoBehaviour {
 				videoAdsWarningPanel.SetActive(false);
 				videoAdsWarningPanel.transform.GetChild(0).localPosition = pos;
 				videoAdsWarningPanel.GetComponent<Image>().color = new Color(0f, 0f, 0f, currentAlpha);
-				GlobalScript.Instance.panelActive = false;
+				// The refresh popup under the warning still counts as an open panel.
+				GlobalScript.Instance.panelActive = refreshPanel.activeInHierarchy;
 			}
 		);
 		videoAdButton.GetComponent<Button>().interactable = true;

@@ -381,7 +381,8 @@ public class RestockHelp : MonoBehaviour{
                 videoAdsWarningPanel.SetActive(false);
                 videoAdsWarningPanel.transform.GetChild(0).localPosition = pos;
                 videoAdsWarningPanel.GetComponent<Image>().color = new Color(0.0f,0.0f,0.0f,currentAlpha);
-                GlobalScript.Instance.panelActive = false;
+                // The restock popup under the warning still counts as an open panel.
+                GlobalScript.Instance.panelActive = restockPanel.activeInHierarchy;
             });
         videoAdButton.GetComponent<Button>().interactable = true;
     }

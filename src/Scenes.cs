@@ -103,10 +103,6 @@ public static class Scenes
         // whose Start reaches them.
         AddWardrobe(canvas);
 
-        ChallengeNotifPanel challengeNotif = Obj("ChallengeNotifPanel", canvas).AddComponent<ChallengeNotifPanel>();
-        challengeNotif.notifPanel = Panel("notifPanel", challengeNotif.transform);
-        challengeNotif.notifText = Label("notifText", Content(challengeNotif.notifPanel));
-
         AddTimeTrialPanel(canvas);
 
         PackagePanel packagePanel = Obj("PackagePanel", canvas).AddComponent<PackagePanel>();
@@ -192,6 +188,11 @@ public static class Scenes
         Label("title", timeTrialEntry.transform, "Tantangan");
         categories.timeTrialLock = Obj("lock", timeTrialEntry.transform);
         categories.timeTrialNotif = Obj("notif", timeTrialEntry.transform);
+
+        // The challenge notice sets its Instance in Awake, so it may come after the categories.
+        ChallengeNotifPanel challengeNotif = Obj("ChallengeNotifPanel", canvas).AddComponent<ChallengeNotifPanel>();
+        challengeNotif.notifPanel = Panel("notifPanel", challengeNotif.transform);
+        challengeNotif.notifText = Label("notifText", Content(challengeNotif.notifPanel));
     }
 
     static void SelectLevel()

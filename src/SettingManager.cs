@@ -178,13 +178,13 @@ public class SettingManager : MonoBehaviour
 
     public void ClosePanel()
     {
-        // Saves the resting position and alpha so the panel can be reset after the slide-out and
-        // reopen correctly.
-        var pos = settingPanel.transform.GetChild(0).localPosition;
-        var currentAlpha = settingPanel.GetComponent<Image>().color.a;
         settingPanel.GetComponent<Image>().DOComplete();
         settingPanel.GetComponent<Image>().DOFade(0f, 0.2f);
-        settingPanel.transform.GetChild(0).DOComplete();
+        settingPanel.transform.GetChild(0).DOComplete(true);
+        // Saves the resting position and alpha, once a slide still running has finished, so the
+        // panel can be reset after the slide-out and reopen correctly.
+        var pos = settingPanel.transform.GetChild(0).localPosition;
+        var currentAlpha = settingPanel.GetComponent<Image>().color.a;
         settingPanel.transform.GetChild(0).DOLocalMoveY(-1280f, 0.2f).SetEase(Ease.InBack).SetDelay(0f)
             .OnComplete(() => {
                 settingPanel.SetActive(false);

@@ -394,7 +394,7 @@ public class TimeTrialManager : MonoBehaviour
 					case "videoAdsSkipped":
 					case "videoAdsUnavailable":
 						CloseAdsWarningPanel();
-						activePanel = "refreshPanel";
+						activePanel = "extendOffer";
 						break;
 					
 					default:
@@ -469,13 +469,13 @@ public class TimeTrialManager : MonoBehaviour
 
 		questions [id].cells = new List<GameObject> ();
 		var isFound = false;
-		// Picks a random position where the scrambled and true answers share a letter, and shows
-		// that letter as a free hint. If no position matches, this loop never ends.
+		// Picks a random position of the true answer whose letter is in the scrambled answer, and
+		// shows that letter as a free hint.
 		while (!isFound)
 		{
 			var rand = Random.Range (0, questions [id].answer_straight.Length);
 			if (rand < questions [id].answer_true.Length)
-				if (questions [id].answer_straight [rand] == questions [id].answer_true [rand])
+				if (questions [id].answer_straight.IndexOf (questions [id].answer_true [rand]) >= 0)
 				{
 					isFound = true;
 					hintPos = rand;

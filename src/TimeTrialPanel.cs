@@ -75,14 +75,15 @@ public class TimeTrialPanel : MonoBehaviour {
 
 	public void ClosePanel()
 	{
-		// The rest position and colour are saved so the panel can be put back after hiding.
-		Vector3 pos = timeTrialPanel.transform.GetChild (0).localPosition;
-		Color c = timeTrialPanel.GetComponent<Image> ().color;
-		float currentAlpha = c.a;
 		overlayImage.DOComplete (true);
 		overlayImage.DOFade (0, 0.2f);
 
 		panel.DOComplete (true);
+		// The rest position and colour are saved, once a slide still running has finished, so the
+		// panel can be put back after hiding.
+		Vector3 pos = timeTrialPanel.transform.GetChild (0).localPosition;
+		Color c = timeTrialPanel.GetComponent<Image> ().color;
+		float currentAlpha = c.a;
 		panel.DOLocalMoveY (-1280, 0.2f, true).SetEase(Ease.InBack).SetDelay(0).OnComplete(() => {
 			timeTrialPanel.SetActive(false);
 			panel.localPosition=pos;

@@ -169,13 +169,13 @@ public class VideoAdsScript : MonoBehaviour {
                         RefreshTimeTrialPanel.Instance.ShowAdsWarningPanel("skipped");
                         break;
                     case "extend":
-                        RefreshTimeTrialPanel.Instance.ShowAdsWarningPanel("skipped");
+                        RestockHelp.Instance.ShowAdsWarningPanel("skipped");
                         break;
                     case "skip":
-                        RefreshTimeTrialPanel.Instance.ShowAdsWarningPanel("skipped");
+                        RestockHelp.Instance.ShowAdsWarningPanel("skipped");
                         break;
                     case "extendOffer":
-                        RefreshTimeTrialPanel.Instance.ShowAdsWarningPanel("skipped");
+                        TimeTrialManager.Instance.ShowAdsWarningPanel("skipped");
                         break;
                 default:
                     break;
@@ -183,6 +183,28 @@ public class VideoAdsScript : MonoBehaviour {
 			break;
 			case ShowResult.Failed:
 				print ("ads error");
+                switch (requestType) {
+                    case "bonus":
+                        ShowAdsWarningPanel("failed");
+                        break;
+                    case "reveal":
+                        CrosswordManager.Instance.ShowAdsWarningPanel("failed");
+                        break;
+                    case "refresh":
+                        RefreshTimeTrialPanel.Instance.ShowAdsWarningPanel("failed");
+                        break;
+                    case "extend":
+                        RestockHelp.Instance.ShowAdsWarningPanel("failed");
+                        break;
+                    case "skip":
+                        RestockHelp.Instance.ShowAdsWarningPanel("failed");
+                        break;
+                    case "extendOffer":
+                        TimeTrialManager.Instance.ShowAdsWarningPanel("failed");
+                        break;
+                default:
+                    break;
+                }
 			break;
 		}
 	}

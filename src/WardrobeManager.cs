@@ -587,7 +587,7 @@ public class WardrobeManager : MonoBehaviour
         conditionText.gameObject.SetActive(hats[id].conditionId > 0 && !hats[hats[id].conditionId].isOwned);
 
         // attach topi ke solmelio
-        print("atlas region attacher null = " + solmeLioSpineAnimation.GetComponent<AtlasRegionAttacher>() == null);
+        print("atlas region attacher null = " + (solmeLioSpineAnimation.GetComponent<AtlasRegionAttacher>() == null));
         solmeLioSpineAnimation.GetComponent<AtlasRegionAttacher>().SetAttachment(selectedHatAttachment);
     }
 
@@ -1110,13 +1110,14 @@ public class WardrobeManager : MonoBehaviour
 
     public void ClosePanel()
     {
-        // The resting position and alpha are captured before the tweens move them. OnComplete puts
-        // them back, so the next From() open starts from the correct resting state.
-        Vector3 pos = panel.localPosition;
-        float currentAlpha = overlayImage.color.a;
         overlayImage.DOComplete(true);
         overlayImage.DOFade(0, 0.2f);
         panel.DOComplete(true);
+        // The resting position and alpha are captured once a running slide has finished and before
+        // the tweens move them. OnComplete puts them back, so the next From() open starts from the
+        // correct resting state.
+        Vector3 pos = panel.localPosition;
+        float currentAlpha = overlayImage.color.a;
         panel.DOLocalMoveY(-1280f, 0.2f, true).SetEase(Ease.InBack).SetDelay(0).OnComplete(() =>
         {
             wardrobePanel.SetActive(false);
@@ -1134,11 +1135,11 @@ public class WardrobeManager : MonoBehaviour
 
     public void ClosePanelHorizontally()
     {
-        Vector3 pos = panel.localPosition;
-        float currentAlpha = overlayImage.color.a;
         overlayImage.DOComplete(true);
         overlayImage.DOFade(0, 0.2f);
         panel.DOComplete(true);
+        Vector3 pos = panel.localPosition;
+        float currentAlpha = overlayImage.color.a;
 
         print("scren width=" + Screen.width);
         panel.DOLocalMoveX(Screen.width, 0.2f, true).SetEase(Ease.InBack).SetDelay(0).OnComplete(() =>
@@ -1146,6 +1147,7 @@ public class WardrobeManager : MonoBehaviour
             wardrobePanel.SetActive(false);
             panel.localPosition = pos;
             overlayImage.color = new Color(0, 0, 0, currentAlpha);
+            GlobalScript.Instance.panelActive = false;
         });
         selectedWardrobeId = PlayerPrefs.GetInt("wardrobe");
         selectedHatAttachment = PlayerPrefs.GetString("hat");

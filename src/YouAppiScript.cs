@@ -165,9 +165,7 @@ public class YouAppiScript : MonoBehaviour
                 case "extend":
                     if (!rewardClaimed)
                     {
-                        // The extend, skip and extendOffer cases show their "skipped" warning on
-                        // the RefreshTimeTrialPanel, not on the panel that would grant the reward.
-                        RefreshTimeTrialPanel.Instance.ShowAdsWarningPanel("skipped");
+                        RestockHelp.Instance.ShowAdsWarningPanel("skipped");
                     }
                     else
                     {
@@ -177,7 +175,7 @@ public class YouAppiScript : MonoBehaviour
                 case "skip":
                     if (!rewardClaimed)
                     {
-                        RefreshTimeTrialPanel.Instance.ShowAdsWarningPanel("skipped");
+                        RestockHelp.Instance.ShowAdsWarningPanel("skipped");
                     }
                     else
                     {
@@ -187,7 +185,7 @@ public class YouAppiScript : MonoBehaviour
                 case "extendOffer":
                     if (!rewardClaimed)
                     {
-                        RefreshTimeTrialPanel.Instance.ShowAdsWarningPanel("skipped");
+                        TimeTrialManager.Instance.ShowAdsWarningPanel("skipped");
                     }
                     else
                     {
@@ -296,7 +294,7 @@ public class YouAppiScript : MonoBehaviour
                 case "extend":
                     if (!rewardClaimed)
                     {
-                        RefreshTimeTrialPanel.Instance.ShowAdsWarningPanel("skipped");
+                        RestockHelp.Instance.ShowAdsWarningPanel("skipped");
                     }
                     else
                     {
@@ -306,7 +304,7 @@ public class YouAppiScript : MonoBehaviour
                 case "skip":
                     if (!rewardClaimed)
                     {
-                        RefreshTimeTrialPanel.Instance.ShowAdsWarningPanel("skipped");
+                        RestockHelp.Instance.ShowAdsWarningPanel("skipped");
                     }
                     else
                     {
@@ -316,7 +314,7 @@ public class YouAppiScript : MonoBehaviour
                 case "extendOffer":
                     if (!rewardClaimed)
                     {
-                        RefreshTimeTrialPanel.Instance.ShowAdsWarningPanel("skipped");
+                        TimeTrialManager.Instance.ShowAdsWarningPanel("skipped");
                     }
                     else
                     {

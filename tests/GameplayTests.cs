@@ -1,4 +1,6 @@
+using System.IO;
 using System.Linq;
+using Newtonsoft.Json.Linq;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
@@ -162,6 +164,49 @@ public class GameplayRuleTests
             game.Wait(1);
             Assert.True(game.All<LevelButton>()[1].isOpen);
             Assert.Equal(38, package.progress);
+        }
+    }
+
+    static JArray SavedData()
+    {
+        return JArray.Parse(File.ReadAllText(Path.Combine(Resources.Root, "crosswords/categoryAllNew.json")));
+    }
+
+    static object Prefs(JArray data)
+    {
+        return new { firstPlay = 1, appVersion = 1, initVersion = 1, beta = 1, cwData = data.ToString() };
+    }
+
+    [Fact]
+    public void ACrosswordSavedWithoutQuestionsIsLoadedFromItsOwnFile()
+    {
+        JArray data = SavedData();
+        data[0]["package"][0]["crossword"][0]["question"] = new JArray();
+        using (GameRun game = Play.Home(Prefs(data)))
+        {
+            game.Do("PackageButton.OnClick");
+            game.WaitForScene("SelectLevel");
+            game.Wait(1);
+            Assert.Equal(5, GlobalScript.Instance.categories[0].package[0].crossword[0].question.Count);
+            Assert.Equal(3, game.All<LevelButton>().Length);
+        }
+    }
+
+    [Fact]
+    public void ACrosswordLoadedWithItsLastQuestionAllOpenIsCompletedWithItsBonus()
+    {
+        JArray data = SavedData();
+        JToken[] questions = data[0]["package"][0]["crossword"][0]["question"].ToArray();
+        foreach (JToken q in questions)
+        {
+            q["openText"] = q["answer_true"];
+            q["isSolved"] = q != questions.Last();
+        }
+        using (GameRun game = Play.Sarapan(Prefs(data)))
+        {
+            Assert.True(CrosswordManager.Instance.completePanel.activeSelf);
+            Assert.Equal(12, CrosswordManager.Instance.bonusCoinTotal);
+            Assert.Equal(20 + 12, GlobalScript.Instance.coinCurrent);
         }
     }
 

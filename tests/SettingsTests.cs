@@ -13,6 +13,8 @@ public class SettingsTests
         using (GameRun game = Play.Home(new { firstPlay = 1, totalQuestionSolved = 12 }))
         {
             SettingManager settings = SettingManager.Instance;
+            Transform content = settings.settingPanel.transform.GetChild(0);
+            Vector3 rest = content.localPosition;
             game.Do("SettingManager.ShowPanel");
             Assert.Equal("12 soal", settings.textSoalTerjawab.text);
             Assert.Equal("Pelajar", settings.achievementText.text);
@@ -22,12 +24,21 @@ public class SettingsTests
             game.Do("@bgmToggle Toggle.set_isOn true", "SettingManager.OnToggle_Bgm");
             Assert.Equal(1, SoundEffectsHelper.Instance.bgmVol);
             Assert.True(Utility.SoundManager.Instance.GetComponent<AudioSource>().isPlaying);
+            int plays = game.Log.Count(l => l.StartsWith("audio: play"));
+            game.Do("@bgmToggle Toggle.set_isOn false", "SettingManager.OnToggle_Bgm", "@bgmToggle Toggle.set_isOn true", "SettingManager.OnToggle_Bgm");
+            Assert.True(Utility.SoundManager.Instance.GetComponent<AudioSource>().isPlaying);
+            Assert.Equal(plays, game.Log.Count(l => l.StartsWith("audio: play")));
             game.Do("@sfxToggle Toggle.set_isOn true", "SettingManager.OnToggle_Sfx");
             Assert.Equal(1, SoundEffectsHelper.Instance.sfxVol);
 
+            // A second back during the slide-out keeps the resting place for the next opening.
+            game.Wait(0.5f);
+            game.Do("back");
+            game.Wait(0.05f);
             game.Do("back");
             game.Wait(0.5f);
             Assert.False(settings.settingPanel.activeSelf);
+            Assert.Equal(rest, content.localPosition);
 
             using (GameRun later = game.Restart())
             {

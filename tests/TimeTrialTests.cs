@@ -159,6 +159,20 @@ public class TimeTrialListTests
             game.Do("back");
             game.Wait(0.5f);
 
+            // A skipped video warns on the refresh popup; back closes the warning and leaves the
+            // popup open.
+            RefreshTimeTrialPanel refresh = RefreshTimeTrialPanel.Instance;
+            YouAPPiSDK.Api.YouAppi.ViewerSkips = true;
+            game.Do("TimeTrialButton.Refresh", "RefreshTimeTrialPanel.OnClick_PayAds");
+            game.Wait(2);
+            Assert.Equal("Harap tonton sampai selesai!", refresh.videoAdsStatusText.text);
+            game.Do("back");
+            game.Wait(0.5f);
+            Assert.False(refresh.videoAdsWarningPanel.activeSelf);
+            Assert.True(refresh.refreshPanel.activeSelf);
+            Assert.True(GlobalScript.Instance.panelActive);
+            YouAPPiSDK.Api.YouAppi.ViewerSkips = false;
+
             game.Do("TimeTrialButton.Refresh", "RefreshTimeTrialPanel.OnClick_PayAds");
             game.Wait(2);
             game.WaitForScene("SelectLevelTimeTrial");
@@ -199,11 +213,30 @@ public class TimeTrialListTests
             Assert.Equal(3, global.totalHelpExtend);
             Assert.False(restock.videoAdsWarningPanel.activeSelf);
             Assert.True(restock.videoAdButtonExtend.GetComponent<Button>().interactable);
+            YouAPPiSDK.Api.YouAppi.FailToFill = true;
             game.Do("RestockHelp.ShowRestockSkip", "RestockHelp.OnClick_PayAds skip");
             game.Wait(2);
             Assert.Equal(4, global.totalHelpSkip);
             Assert.False(restock.videoAdsWarningPanel.activeSelf);
             Assert.True(restock.videoAdButtonSkip.GetComponent<Button>().interactable);
+
+            // YouAppi has not refilled, so Unity Ads plays; a skipped video warns on the restock
+            // popup, and back closes the warning, then the popup.
+            UnityEngine.Advertisements.Advertisement.ViewerSkips = true;
+            game.Do("RestockHelp.ShowRestockSkip", "RestockHelp.OnClick_PayAds skip");
+            game.Wait(2);
+            Assert.True(game.Logged("[Unity Ads] ad ended: Skipped"));
+            Assert.Equal("Harap tonton sampai selesai!", restock.videoAdsStatusText.text);
+            Assert.Equal(4, global.totalHelpSkip);
+            game.Do("back");
+            game.Wait(0.5f);
+            Assert.False(restock.videoAdsWarningPanel.activeSelf);
+            Assert.True(restock.restockPanel.activeSelf);
+            Assert.True(global.panelActive);
+            game.Do("back");
+            game.Wait(0.5f);
+            Assert.False(restock.restockPanel.activeSelf);
+            Assert.Equal("SelectLevelTimeTrial", game.Scene);
 
             global.totalHelpSkip = 0;
             list.skipNextRechargeDate = DateTime.Now.AddSeconds(1.5);
@@ -232,9 +265,17 @@ public class TimeTrialListTests
             Assert.Equal(new[] { true, true, false }, game.All<TimeTrialButton>().Select(b => b.isOpen));
             Assert.Equal(0, GlobalScript.Instance.timeTrialEvents[1].checkPointCategoryId);
 
+            Transform content = TimeTrialPanel.Instance.timeTrialPanel.transform.GetChild(0);
+            Vector3 rest = content.localPosition;
             game.Do("@\"Tantangan 3\" TimeTrialButton.OnClick");
             Assert.True(TimeTrialPanel.Instance.timeTrialPanel.activeSelf);
             Assert.Equal("Buka dengan menyelesaikan Alam dan Budaya", TimeTrialPanel.Instance.infoText.text);
+
+            // Back during the slide-in keeps the resting place for the next opening.
+            game.Do("back");
+            game.Wait(0.5f);
+            Assert.False(TimeTrialPanel.Instance.timeTrialPanel.activeSelf);
+            Assert.Equal(rest, content.localPosition);
         }
     }
 

@@ -62,6 +62,13 @@ public class WardrobeTests
             Assert.False(wardrobe.wardrobePanel.activeSelf);
             Assert.Equal(1, wardrobe.selectedWardrobeId);
 
+            game.Do("WardrobeManager.ShowPanelHorizontally");
+            game.Wait(0.5f);
+            game.Do("WardrobeManager.ClosePanelHorizontally");
+            game.Wait(0.5f);
+            Assert.False(wardrobe.wardrobePanel.activeSelf);
+            Assert.False(GlobalScript.Instance.panelActive);
+
             game.Do("RatePanel.ShowPanel");
             game.Wait(0.2f);
             Assert.Equal("skin jas_hitam [costume-topi=costume-topi/topi0002]", Worn(RatePanel.Instance.solmeLioSpineAnimation));

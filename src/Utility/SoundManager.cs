@@ -75,15 +75,12 @@ namespace Utility
 
         public void PlayBGM()
         {
-            // Play restarts from the beginning only when the source is not playing; otherwise
-            // UnPause resumes a paused track.
+            // UnPause resumes a paused track; Play starts from the beginning only when nothing was
+            // paused.
+            gameObject.GetComponent<AudioSource>().UnPause();
             if (!gameObject.GetComponent<AudioSource>().isPlaying)
             {
                 gameObject.GetComponent<AudioSource>().Play();
-            }
-            else
-            {
-                gameObject.GetComponent<AudioSource>().UnPause();
             }
         }
 

@@ -439,29 +439,35 @@ namespace UnityEngine
         public float volume = 1f;
         public float spatialBlend;
         bool playing;
+        bool paused;
 
         public bool isPlaying { get { return playing; } }
 
         public void Play()
         {
             playing = true;
+            paused = false;
             if (gameObject != null) Debug.Log("audio: play " + (clip != null ? clip.name : "none") + " on " + name);
         }
 
         public void Pause()
         {
             if (playing && gameObject != null) Debug.Log("audio: pause " + (clip != null ? clip.name : "none") + " on " + name);
+            paused = paused || playing;
             playing = false;
         }
 
+        /// <summary>Resumes a paused source where it stopped; a source that was not paused stays as it is.</summary>
         public void UnPause()
         {
-            playing = true;
+            playing = playing || paused;
+            paused = false;
         }
 
         public void Stop()
         {
             playing = false;
+            paused = false;
         }
     }
 
