@@ -6,8 +6,8 @@ using DG.Tweening;
 using cakman;
 
 /// <summary>
-/// Unlike the other panels this never sets or clears panelActive, so opening it does not mark a
-/// dialog as active.
+/// Opens only over the wardrobe, which raises panelActive itself and clears it when it closes, so
+/// closing this panel leaves the flag raised.
 /// </summary>
 public class CoinWarningPanel : MonoBehaviour {
 
@@ -40,12 +40,12 @@ public class CoinWarningPanel : MonoBehaviour {
 	}
 
 	public void ClosePanel () {
-        Vector3 pos = panel.localPosition;
-        float currentAlpha = overlayImage.color.a;
-
 		overlayImage.DOComplete();
 		overlayImage.DOFade(0f, 0.2f);
 		panel.DOComplete();        
+        // Read once a slide still running has finished, so they are the resting values.
+        Vector3 pos = panel.localPosition;
+        float currentAlpha = overlayImage.color.a;
 		panel.DOLocalMoveY(-1280f, 0.2f).SetEase(Ease.InBack).SetDelay(0f).OnComplete(() => {
 			// Hiding happens only after the slide-out, so the panel stays active and Back keeps
 			// working during the 0.2 s close.

@@ -36,11 +36,11 @@ public class ExitPanel : MonoBehaviour
 
 	public void ClosePanel () {
 		// Completing first means the alpha and position read next are final values, not mid-tween
-		// ones.
+		// ones; a close still running puts back its resting values as it completes.
 		exitPanel.GetComponent<Image>().DOComplete();
-		var currentAlpha = exitPanel.GetComponent<Image>().color.a;
 		exitPanel.GetComponent<Image>().DOFade(0f, 0.2f);
 		exitPanel.transform.GetChild(0).DOComplete();
+		var currentAlpha = exitPanel.GetComponent<Image>().color.a;
 		Vector3 pos = exitPanel.transform.GetChild(0).localPosition;
 		exitPanel.transform.GetChild(0).DOLocalMoveY(-1280f, 0.2f).SetEase(Ease.InBack).SetDelay(0f).OnComplete(() => {
 			exitPanel.SetActive(false);

@@ -58,14 +58,14 @@ public class RechargePanel : MonoBehaviour {
 	}
 
 	public void ShowPanel() {
-		GlobalScript.Instance.panelActive = true;
-		rechargePanel.SetActive(true);
 		// DOComplete finishes any running close tween first, so its OnComplete cannot hide the
 		// panel just after it is reopened.
 		rechargePanel.GetComponent<Image>().DOComplete();
+        rechargePanel.transform.GetChild(0).DOComplete();
+		GlobalScript.Instance.panelActive = true;
+		rechargePanel.SetActive(true);
 
         rechargePanel.GetComponent<Image>().DOFade(0.0f, 0.2f).From();
-        rechargePanel.transform.GetChild(0).DOComplete();
         rechargePanel.transform.GetChild(0).DOLocalMoveY(-1000, 0.2f).From().SetEase(Ease.OutBack).SetDelay(0);
 
         // Sets the label once on open so it is correct before the first Update; the 900 branch
@@ -88,15 +88,15 @@ public class RechargePanel : MonoBehaviour {
 	}
 
 	public void ClosePanel() {
-        // Position and alpha are captured before animating out and restored after hiding, so the
-        // next From() tween in ShowPanel starts from the resting layout.
-        Vector3 pos = rechargePanel.transform.GetChild(0).localPosition;
-        float currentAlpha = rechargePanel.GetComponent<Image>().color.a;
-
         rechargePanel.GetComponent<Image>().DOComplete();
         rechargePanel.GetComponent<Image>().DOFade(0.0f, 0.2f);
 
         rechargePanel.transform.GetChild(0).DOComplete();
+        // Position and alpha are captured, once a tween still running has finished, before
+        // animating out and restored after hiding, so the next From() tween in ShowPanel starts
+        // from the resting layout.
+        Vector3 pos = rechargePanel.transform.GetChild(0).localPosition;
+        float currentAlpha = rechargePanel.GetComponent<Image>().color.a;
         rechargePanel.transform.GetChild(0).DOLocalMoveY(-1000, 0.2f).SetEase(Ease.InBack).SetDelay(0).
             OnComplete(() =>
             {

@@ -41,9 +41,9 @@ public class RewardPanel : MonoBehaviour {
 
 		//reward lebaran
 		System.TimeSpan diff = System.DateTime.Now-GlobalScript.Instance.lebaranDate.dateTime;
-		// Truncated toward zero, so the reward window counts the lebaran day and the three days
-		// after it (diffDays 0..3).
-		int diffDays = (int)diff.TotalDays;
+		// Rounded down, so the reward window counts the lebaran day and the three days after it
+		// (diffDays 0..3), and the day before it is -1.
+		int diffDays = (int)System.Math.Floor(diff.TotalDays);
 		bool isQurbanTime=false;
 		foreach (UDateTime date in GlobalScript.Instance.qurbanDate)
 		{

@@ -61,11 +61,14 @@ public class SettingDebugManager : MonoBehaviour{
     }
 
     public void SetPref(){
+        // int.Parse throws on empty or non-numeric text, so every field is parsed first and such a
+        // field stops the save before anything is deleted.
+        foreach (InputField field in new InputField[] {coinInit, coinReveal, coinSolve, coinCorrect, coinComplete, giftComplete, giftOpenEdition}){
+            int.Parse(field.text);
+        }
         // Clears every saved pref, including boosters and recharge dates, before writing the
         // entered values.
         PlayerPrefs.DeleteAll();
-        // int.Parse throws on empty or non-numeric text, which stops the save partway after all
-        // prefs were already deleted.
         PlayerPrefs.SetInt("coinInit", int.Parse(coinInit.text));
         // The starting coin value is also written as the current balance, so the reset begins with
         // that many coins.

@@ -258,18 +258,19 @@ public class WardrobeManager : MonoBehaviour
         for (int i = 0; i < wardrobeButtons.Length; i++)
         {
             // The button's own sprite is stored first, so it can be shown again after the
-            // silhouette swap below.
-            wardrobes[i].buttonSprite = wardrobeButtons[i].transform.GetChild(0).GetComponent<Image>().sprite;
+            // silhouette swap below; a silhouette left by an earlier run is not stored.
+            if (wardrobeButtons[i].transform.GetChild(0).GetComponent<Image>().sprite != kokoIjoSiluet)
+                wardrobes[i].buttonSprite = wardrobeButtons[i].transform.GetChild(0).GetComponent<Image>().sprite;
             if (wardrobes[i].eventId == GlobalScript.Instance.eventId)
                 wardrobeButtons[i].transform.SetSiblingIndex(i - count + 1);
 
             // jas syawal
             if (i == 6)
             {
-                // Outfit 6 shows the placeholder silhouette until timeTrial2StartTime, and its
-                // real sprite from then on. SetWardrobe applies the same date rule to the skin and
-                // the title.
-                wardrobeButtons[i].transform.GetChild(0).GetComponent<Image>().sprite = DateTime.Now >= GlobalScript.Instance.timeTrial2StartTime.dateTime ? wardrobes[i].buttonSprite : kokoIjoSiluet;
+                // Outfit 6 shows the placeholder silhouette until the day of timeTrial2StartTime,
+                // and its real sprite from then on. SetWardrobe applies the same date rule to the
+                // skin and the title.
+                wardrobeButtons[i].transform.GetChild(0).GetComponent<Image>().sprite = DateTime.Now.Date >= GlobalScript.Instance.timeTrial2StartTime.dateTime.Date ? wardrobes[i].buttonSprite : kokoIjoSiluet;
             }
         }
 
@@ -1165,6 +1166,7 @@ public class WardrobeManager : MonoBehaviour
         for (int i = 0; i < wardrobes.Length; i++)
         {
             PlayerPrefs.DeleteKey("wardrobeId" + i);
+            PlayerPrefs.DeleteKey("eventGiftClaimed" + i);
         }
 
         PlayerPrefs.DeleteKey("hat");

@@ -1,6 +1,7 @@
 // Stand-in for DOTween: tweens run on the host's game clock with delay, ease, From(), relative
-// ends and OnComplete; DOComplete finishes a target's tweens at once. Only the shortcuts the
-// scripts call are here.
+// ends and OnComplete; DOComplete finishes a target's tweens at once and, as DOTween does, runs
+// their OnComplete whatever withCallbacks says (that flag only concerns a Sequence's inner
+// callbacks, and there are no Sequences here). Only the shortcuts the scripts call are here.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -70,7 +71,7 @@ namespace DG.Tweening
             return t >= 1f;
         }
 
-        internal void Complete(bool withCallbacks)
+        internal void Complete()
         {
             if (finished) return;
             if (!started)
@@ -80,7 +81,7 @@ namespace DG.Tweening
             }
             Apply(1f);
             finished = true;
-            if (withCallbacks) onComplete?.Invoke();
+            onComplete?.Invoke();
         }
     }
 
@@ -184,13 +185,13 @@ namespace DG.Tweening
             return t.target is UnityEngine.Object o && o == null;
         }
 
-        internal static int Complete(object target, bool withCallbacks)
+        internal static int Complete(object target)
         {
             List<Tween> mine = tweens.Where(t => ReferenceEquals(t.target, target) && !t.finished).ToList();
             foreach (Tween t in mine)
             {
                 tweens.Remove(t);
-                t.Complete(withCallbacks);
+                t.Complete();
             }
             return mine.Count;
         }
@@ -312,7 +313,7 @@ namespace DG.Tweening
 
         public static int DOComplete(this Component target, bool withCallbacks = false)
         {
-            return DOTween.Complete(target, withCallbacks);
+            return DOTween.Complete(target);
         }
     }
 

@@ -39,7 +39,18 @@ public class WardrobeTests
             Assert.True(CoinWarningPanel.Instance.warningPanel.activeSelf);
             Assert.False(wardrobe.wardrobes[2].isOwned);
             Assert.Equal(50, GlobalScript.Instance.coinCurrent);
-            game.Do("CoinWarningPanel.ClosePanel", "@buyIapBtn IAPButton.PurchaseProduct", "WardrobeManager.ChangeWardrobe 1");
+            // A second back during the warning's slide-out keeps its resting place and alpha.
+            game.Wait(0.5f);
+            Transform warning = CoinWarningPanel.Instance.warningPanel.transform;
+            Vector3 rest = warning.GetChild(0).localPosition;
+            game.Do("back");
+            game.Wait(0.05f);
+            game.Do("back");
+            game.Wait(0.5f);
+            Assert.Equal(rest, warning.GetChild(0).localPosition);
+            Assert.Equal(0.8f, warning.GetComponent<Image>().color.a);
+            Assert.True(wardrobe.wardrobePanel.activeSelf);
+            game.Do("@buyIapBtn IAPButton.PurchaseProduct", "WardrobeManager.ChangeWardrobe 1");
             Assert.True(game.Logged("purchase unpaid: wardrobe.special"));
             game.Wait(0.5f);
 
