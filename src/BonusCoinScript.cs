@@ -22,6 +22,8 @@ public class BonusCoinScript : MonoBehaviour {
 
 	public string ticker;
 
+	private bool isFlying;
+
 	// Use this for initialization
 	void Start () {
 		lontongCoin.SetActive(false);
@@ -88,6 +90,10 @@ public class BonusCoinScript : MonoBehaviour {
 
 	public void OnClick_Coin() {
 
+		// A coin already flying to the counter pays once, so further taps are ignored.
+		if (isFlying) return;
+		isFlying = true;
+
 		// Stops the pending hide so it cannot shrink and deactivate the coin while it flies to the
 		// counter.
 		StopAllCoroutines();
@@ -97,10 +103,11 @@ public class BonusCoinScript : MonoBehaviour {
 		lontongCoin.transform.DOMove(coinText.transform.position, Random.Range(0.2f, 0.6f)).SetDelay(Random.Range(0f, 0.5f)).SetEase(Ease.InBounce).OnComplete(()=>{
 			lontongCoin.SetActive(false);
 			GlobalScript.Instance.AddCoin(1);
+			isFlying = false;
 		});
 	}
 
 	public void SaveTimer() {
-		PlayerPrefs.SetFloat("bonusCoinTimer", timer);
+		PlayerPrefs.SetFloat("bonusCoinTimer", GlobalScript.Instance.bonusCoinTimer);
 	}
 }

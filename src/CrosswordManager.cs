@@ -185,11 +185,10 @@ public class CrosswordManager : MonoBehaviour
         }
 
         // packageCount ends up as the 1-based position of the current package when the packages
-        // are counted across categories in order. Each pass uses the current category's package
-        // count, so every category is assumed to hold that many packages.
+        // are counted across categories in order.
         for (int i = 0; i <= categoryId; i++)
         {
-            for (int j = 0;  j < GlobalScript.Instance.categories[categoryId].package.Count; j++)
+            for (int j = 0;  j < GlobalScript.Instance.categories[i].package.Count; j++)
             {
                 if (i < categoryId) packageCount++;
                 else if (j <= packageId) packageCount++;
@@ -246,7 +245,7 @@ public class CrosswordManager : MonoBehaviour
         string path = string.Empty;
         string pathCategoryAll = string.Empty;
 
-        path = Application.persistentDataPath + "/" + filePath + ".json";
+        path = Application.persistentDataPath + "/" + fileName + ".json";
         pathCategoryAll = Application.persistentDataPath + "/crosswords/categoryAll.json";
         string json = JsonConvert.SerializeObject(crossword);
         File.WriteAllText(path, json);

@@ -130,8 +130,10 @@ public class TutorialManager : MonoBehaviour
         if (currentSequence > 0)
         {
             currentSequence--;
+            guidePanel.transform.position = guidePositions[currentSequence].position;
             guideText.text = guideWords[currentSequence];
         }
+        SetOverlay();
     }
 
     public void HidePanel()

@@ -146,7 +146,7 @@ public class HomeTests
             Assert.True(bonus.lontongCoin.activeSelf);
             Assert.Equal(480, global.bonusCoinCheckPoint);
             int coins = global.coinCurrent;
-            game.Do("BonusCoinScript.OnClick_Coin");
+            game.Do("BonusCoinScript.OnClick_Coin", "BonusCoinScript.OnClick_Coin");
             game.Wait(1.5f);
             Assert.Equal(coins + 1, global.coinCurrent);
             Assert.False(bonus.lontongCoin.activeSelf);

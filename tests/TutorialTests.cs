@@ -72,6 +72,11 @@ public class TutorialRuleTests
             guide.PrevPointerPos();
             Assert.Equal(4, guide.currentSequence);
             Assert.False(guide.guidePanel.activeSelf);
+            guide.guidePositions[3].position = new Vector3(0, 300, 0);
+            guide.PrevPointerPos();
+            Assert.Equal(guide.guidePositions[3].position, guide.guidePanel.transform.position);
+            Assert.True(guide.btnLontong.enabled);
+            Assert.False(guide.btnAds.enabled);
         }
     }
 
