@@ -66,12 +66,11 @@ public class AnalyticsManager : MonoBehaviour
         }
 
         // The first-play date is written once and never overwritten. LogBuyIAP and
-        // LogRechargeClaim3 measure elapsed time from it. It uses DateTime.ToString with the
-        // current culture, and DateTime.Parse reads it back. If the device culture changes between
-        // runs, that parse can throw.
+        // LogRechargeClaim3 measure elapsed time from it. It is written in the sortable ISO form,
+        // which DateTime.Parse reads back whatever the device culture.
         if (!PlayerPrefs.HasKey(prefFirstPlayDate))
         {
-            PlayerPrefs.SetString(prefFirstPlayDate, System.DateTime.Now.ToString());
+            PlayerPrefs.SetString(prefFirstPlayDate, System.DateTime.Now.ToString("s"));
         }
 
         // Each first-run block logs a zero-valued milestone once. HasKey guards this, so it is
@@ -304,7 +303,7 @@ public class AnalyticsManager : MonoBehaviour
     {
         print("waktu pembelian");
 
-        string dateNow = System.DateTime.Now.ToString();
+        string dateNow = System.DateTime.Now.ToString("s");
 
         int day;
 
@@ -504,7 +503,7 @@ public class AnalyticsManager : MonoBehaviour
             LogRechargeClaim3();
         }
 
-        PlayerPrefs.SetString(prefLastRechargeClaimDate, System.DateTime.Now.ToString());
+        PlayerPrefs.SetString(prefLastRechargeClaimDate, System.DateTime.Now.ToString("s"));
     }
 
     public void LogRechargeClaim2()

@@ -48,12 +48,12 @@ public class ChallengeNotifPanel : MonoBehaviour {
 	}
 
 	public void ClosePanel () {
-        Vector3 pos = panel.localPosition;
-        float currentAlpha = overlayImage.color.a;
-
 		overlayImage.DOComplete();
 		overlayImage.DOFade(0f, 0.2f);
 		panel.DOComplete();        
+        // Read once a slide still running has finished, so they are the resting values.
+        Vector3 pos = panel.localPosition;
+        float currentAlpha = overlayImage.color.a;
 		panel.DOLocalMoveY(-1280f, 0.2f).SetEase(Ease.InBack).SetDelay(0f).OnComplete(() => {
 			notifPanel.SetActive(false);
 			panel.localPosition = pos;
@@ -63,6 +63,8 @@ public class ChallengeNotifPanel : MonoBehaviour {
 	}
 
 	public void OnClick_Play () {
+		// The notice is left open by the scene change, so the flag it raised is cleared here.
+		GlobalScript.Instance.panelActive = false;
 		SceneManager.LoadScene("SelectLevelTimeTrial");
 	}
 }

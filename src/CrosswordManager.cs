@@ -1142,7 +1142,8 @@ public class CrosswordManager : MonoBehaviour
         }
 
         // i is the index of the opened cell. When that was the cursor cell, the cursor moves on to
-        // the next empty, unopened cell.
+        // the next empty, unopened cell, or with none after it, to the next unopened cell, so the
+        // next letter cannot overwrite the opened one.
         if (selectedCellId == i)
         {
             List<GameObject> cells = question.cells;
@@ -1157,6 +1158,15 @@ public class CrosswordManager : MonoBehaviour
                         cells[selectedCellId].GetComponent<Image>().color = darkYellowColor;
 
                         break;
+                    }
+                }
+                for (var j = selectedCellId + 1; j < cells.Count && selectedCellId == i; j++)
+                {
+                    if (!cells[j].GetComponent<CellScript>().isOpen)
+                    {
+                        cells[selectedCellId].GetComponent<Image>().color = yellowColor;
+                        selectedCellId                                    = j;
+                        cells[selectedCellId].GetComponent<Image>().color = darkYellowColor;
                     }
                 }
             }

@@ -1285,9 +1285,9 @@ public class GlobalScript : MonoBehaviour
     void OnApplicationQuit ()
     {
         PlayerPrefs.SetFloat("lifeTime", lifeTime);
-        // The play date is stored with the current culture's format and read back with
-        // DateTime.Parse in CheckRechargeTimer, so both sides depend on the same device culture.
-        PlayerPrefs.SetString("lastPlayDate", System.DateTime.Now.ToString());
+        // The play date is stored in the sortable ISO form and read back with DateTime.Parse in
+        // CheckRechargeTimer, which reads that form whatever the device culture.
+        PlayerPrefs.SetString("lastPlayDate", System.DateTime.Now.ToString("s"));
         PlayerPrefs.SetFloat("lastRechargeTimer", rechargeTimer);
         PlayerPrefs.SetInt("freeInterstitial", freeInterstitial);
 
@@ -1378,7 +1378,7 @@ public class GlobalScript : MonoBehaviour
         if (hasFocus == false)
         {
             PlayerPrefs.SetFloat("lifeTime", lifeTime);
-            PlayerPrefs.SetString("lastPlayDate", System.DateTime.Now.ToString());
+            PlayerPrefs.SetString("lastPlayDate", System.DateTime.Now.ToString("s"));
             PlayerPrefs.SetFloat("lastRechargeTimer", rechargeTimer);
             PlayerPrefs.SetInt("freeInterstitial", freeInterstitial);
 

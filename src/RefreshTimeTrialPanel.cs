@@ -72,6 +72,7 @@ public class RefreshTimeTrialPanel : MonoBehaviour {
 
 	public void ShowPanel(TimeTrialEvent tte) {
 		ttEvent = tte;
+		isRefreshed = false;
 		refreshCost = ttEvent.refreshCost;
 		refreshCostText.text = refreshCost.ToString();
 		videoAdButton.SetActive(!ttEvent.isRefreshAds);
@@ -122,7 +123,7 @@ public class RefreshTimeTrialPanel : MonoBehaviour {
 
 		// The suggestion time is recorded only when the panel closes without a refresh.
 		if(TimeTrialManager.Instance != null && !isRefreshed) {
-			PlayerPrefs.SetString("lastSuggestRefresh", System.DateTime.Now.ToString());
+			PlayerPrefs.SetString("lastSuggestRefresh", System.DateTime.Now.ToString("s"));
 		}
 
 		Vector3 pos = refreshPanel.transform.GetChild(0).localPosition;
@@ -176,7 +177,7 @@ public class RefreshTimeTrialPanel : MonoBehaviour {
 	public void RefreshViaAds() {
 		StartCoroutine(CRefresh());
 
-		PlayerPrefs.SetString("lastRefreshTimeTrialAds",System.DateTime.Now.ToString());
+		PlayerPrefs.SetString("lastRefreshTimeTrialAds",System.DateTime.Now.ToString("s"));
 		PlayerPrefs.SetInt("refreshTimeTrialAds",1);
 	}
 
@@ -218,8 +219,8 @@ public class RefreshTimeTrialPanel : MonoBehaviour {
 			//10/11/18 update: update refresh cost, untuk cegah user refresh repeat, jika koin tak habis
 			ttEvent.refreshCost += 10;
 
-			ClosePanel();
 			Refresh(); //need refresh attributes
+			ClosePanel();
 		} else {
 			ClosePanel();
 			IapManager.Instance.ShowPanel();
@@ -284,7 +285,7 @@ public class RefreshTimeTrialPanel : MonoBehaviour {
 
 				CloseAdsWarningPanel();
 
-                PlayerPrefs.SetString("lastRefreshTimeTrialAds", System.DateTime.Now.ToString());
+                PlayerPrefs.SetString("lastRefreshTimeTrialAds", System.DateTime.Now.ToString("s"));
 				PlayerPrefs.SetInt("refreshTimeTrialAds", 1);
 
 				if(ttEvent.isSpecial) {

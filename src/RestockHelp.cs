@@ -156,21 +156,26 @@ public class RestockHelp : MonoBehaviour{
     }
 
     /// <summary>
-    /// Rest position and alpha are captured before the tweens and restored once hidden, so the next
-    /// ShowPanel's From() animates back to the same pose.
+    /// Rest position and alpha are captured, once a tween still running has finished, and restored
+    /// once hidden, so the next ShowPanel's From() animates back to the same pose. The closing
+    /// popup is kept, since opening the other one repoints the fields before this close ends.
     /// </summary>
     public void ClosePanel(){
-        Vector3 pos = restockPanel.transform.GetChild(0).localPosition;
-        float currentAlpha = restockPanel.GetComponent<Image>().color.a;
+        GameObject closingPanel = restockPanel;
+        Transform closingContent = panel;
+        Image closingOverlay = overlayImage;
         overlayImage.DOComplete(true);
         overlayImage.DOFade(0.0f, 0.2f);
         panel.DOComplete(true);
+        Vector3 pos = restockPanel.transform.GetChild(0).localPosition;
+        float currentAlpha = restockPanel.GetComponent<Image>().color.a;
         panel.DOLocalMoveY(-1280.0f, 0.2f, true).SetEase(Ease.InBack).SetDelay(0.0f)
             .OnComplete(()=>{
-                restockPanel.SetActive(false);
-                panel.localPosition = pos;
-                overlayImage.color = new Color(0.0f,0.0f,0.0f,currentAlpha);
-                GlobalScript.Instance.panelActive = false;
+                closingPanel.SetActive(false);
+                closingContent.localPosition = pos;
+                closingOverlay.color = new Color(0.0f,0.0f,0.0f,currentAlpha);
+                // The other popup, opened during this close, still counts as an open panel.
+                GlobalScript.Instance.panelActive = restockPanel.activeInHierarchy;
             });
     }
 

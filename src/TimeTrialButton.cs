@@ -269,8 +269,8 @@ public class TimeTrialButton : MonoBehaviour
 
     IEnumerator SetScore()
     {
-        // Counts up from 0 to maxScores inclusive, one step every 0.1 s.
-        for (int i = 0; i <= ttEvent.maxScores; i++)
+        // Counts up from 0 to the last score inclusive, one step every 0.1 s.
+        for (int i = 0; i <= score; i++)
         {
             textScore.text = i.ToString();
 
@@ -316,16 +316,16 @@ public class TimeTrialButton : MonoBehaviour
                     if (!PlayerPrefs.HasKey("LogTimeTrialPlayDayEvent" + GlobalScript.Instance.timeTrialEventId))
                     {
                         AnalyticsManager.Instance.LogTimeTrialRetention(0, ttEvent.totalPlayDay, true);
-                        PlayerPrefs.SetString("LogTimeTrialPlayDayEvent" + GlobalScript.Instance.timeTrialEventId, DateTime.Now.ToString());
+                        PlayerPrefs.SetString("LogTimeTrialPlayDayEvent" + GlobalScript.Instance.timeTrialEventId, DateTime.Now.ToString("s"));
                     }
                     else
                     {
-                        // DateTime.Parse uses the current culture, matching the ToString that
-                        // wrote the value, as long as the device culture does not change.
+                        // The value is written in the sortable ISO form, which DateTime.Parse reads
+                        // whatever the device culture.
                         if (DateTime.Now.Date > DateTime.Parse(PlayerPrefs.GetString("LogTimeTrialPlayDayEvent" + GlobalScript.Instance.timeTrialEventId)).Date)
                         {
                             AnalyticsManager.Instance.LogTimeTrialRetention(0, ttEvent.totalPlayDay, true);
-                            PlayerPrefs.SetString("LogTimeTrialPlayDayEvent" + GlobalScript.Instance.timeTrialEventId, DateTime.Now.ToString());
+                            PlayerPrefs.SetString("LogTimeTrialPlayDayEvent" + GlobalScript.Instance.timeTrialEventId, DateTime.Now.ToString("s"));
                         }
                     }
                 }
@@ -340,14 +340,14 @@ public class TimeTrialButton : MonoBehaviour
                     if (!PlayerPrefs.HasKey("LogTimeTrialPlayDayReg" + id))
                     {
                         AnalyticsManager.Instance.LogTimeTrialRetention(id, ttEvent.totalPlayDay, false);
-                        PlayerPrefs.SetString("LogTimeTrialPlayDayReg" + id, DateTime.Now.ToString());
+                        PlayerPrefs.SetString("LogTimeTrialPlayDayReg" + id, DateTime.Now.ToString("s"));
                     }
                     else
                     {
                         if (DateTime.Now.Date > DateTime.Parse(PlayerPrefs.GetString("LogTimeTrialPlayDayReg" + id)).Date)
                         {
                             AnalyticsManager.Instance.LogTimeTrialRetention(id, ttEvent.totalPlayDay, false);
-                            PlayerPrefs.SetString("LogTimeTrialPlayDayReg" + id, DateTime.Now.ToString());
+                            PlayerPrefs.SetString("LogTimeTrialPlayDayReg" + id, DateTime.Now.ToString("s"));
                         }
                     }
                 }

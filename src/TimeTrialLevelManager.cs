@@ -138,10 +138,10 @@ public class TimeTrialLevelManager : MonoBehaviour
         Canvas.ForceUpdateCanvases();
         // Rebuilds each counter's parent layout right away so its background fits the new number
         // this frame.
-        LayoutRebuilder.ForceRebuildLayoutImmediate(textHelpSkip.transform.GetComponentInParent<RectTransform>());
-        LayoutRebuilder.ForceRebuildLayoutImmediate(textHelpExtend.transform.GetComponentInParent<RectTransform>());
-        LayoutRebuilder.ForceRebuildLayoutImmediate(textBendera.transform.GetComponentInParent<RectTransform>());
-        LayoutRebuilder.ForceRebuildLayoutImmediate(textGaruda.transform.GetComponentInParent<RectTransform>());
+        LayoutRebuilder.ForceRebuildLayoutImmediate(textHelpSkip.transform.parent.GetComponent<RectTransform>());
+        LayoutRebuilder.ForceRebuildLayoutImmediate(textHelpExtend.transform.parent.GetComponent<RectTransform>());
+        LayoutRebuilder.ForceRebuildLayoutImmediate(textBendera.transform.parent.GetComponent<RectTransform>());
+        LayoutRebuilder.ForceRebuildLayoutImmediate(textGaruda.transform.parent.GetComponent<RectTransform>());
 
         // Second toggle after the rebuild so the token counters render at their final size.
         textBendera.gameObject.SetActive(false);
@@ -369,13 +369,13 @@ public class TimeTrialLevelManager : MonoBehaviour
 
     public void ClosePanelConvertCoin()
     {
-        // Captures the resting position and alpha so they can be restored after the hide tween
-        // moves them.
-        Vector3 pos = transformConvertCoin.localPosition;
-        float currentAlpha = overlayImage.color.a;
         overlayImage.DOComplete(true);
         overlayImage.DOFade(0, 0.2f);
         transformConvertCoin.DOComplete(true);
+        // Captures the resting position and alpha, once a tween still running has finished, so
+        // they can be restored after the hide tween moves them.
+        Vector3 pos = transformConvertCoin.localPosition;
+        float currentAlpha = overlayImage.color.a;
         transformConvertCoin.DOLocalMoveY(-1280, 0.2f, true).SetEase(Ease.InBack).SetDelay(0).OnComplete(
             delegate
             {

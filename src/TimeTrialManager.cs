@@ -961,7 +961,8 @@ public class TimeTrialManager : MonoBehaviour
         
         if (openString == question.answer_true)
 		{
-			GlobalScript.Instance.panelActive = true;
+			// As in CheckAnswer, the timer pauses while the next question comes in.
+			gameState = GameState.pause;
 
 			if (mainSpineAnimation != null)
 			{
@@ -1062,8 +1063,8 @@ public class TimeTrialManager : MonoBehaviour
 						ttEvent.lastRewardClaimDate = DateTime.Now;
 						ttEvent.lastRewardClaimDateText = ttEvent.lastRewardClaimDate.ToString();
 						PlayerPrefs.SetInt(GlobalScript.Instance.ttGiftClaimDataName + packageId + "-" + j, 1);
-						PlayerPrefs.SetString(GlobalScript.Instance.ttLastClaimDataName + packageId, GlobalScript.Instance.timeTrialLastGiftClaimedDate[packageId].ToString());
-						PlayerPrefs.SetString(GlobalScript.Instance.ttLastDailyClaimDataName, System.DateTime.Now.ToString());
+						PlayerPrefs.SetString(GlobalScript.Instance.ttLastClaimDataName + packageId, GlobalScript.Instance.timeTrialLastGiftClaimedDate[packageId].ToString("s"));
+						PlayerPrefs.SetString(GlobalScript.Instance.ttLastDailyClaimDataName, System.DateTime.Now.ToString("s"));
 						GlobalScript.Instance.timeTrialDailyGiftClaimed = true;
 						
 						GenerateGift(ttEvent.rewards[j].currency, ttEvent.rewards[j].total, j, giftIcon);
@@ -1229,8 +1230,8 @@ public class TimeTrialManager : MonoBehaviour
 				GlobalScript.Instance.timeTrialGiftClaimed[packageId, i] = true;
 				GlobalScript.Instance.timeTrialLastGiftClaimedDate[packageId] = DateTime.Now;
 				PlayerPrefs.SetInt(GlobalScript.Instance.ttGiftClaimDataName + packageId + "-" + i, 1);
-				PlayerPrefs.SetString(GlobalScript.Instance.ttLastClaimDataName + packageId, GlobalScript.Instance.timeTrialLastGiftClaimedDate[packageId].ToString());
-				PlayerPrefs.SetString(GlobalScript.Instance.ttLastDailyClaimDataName, System.DateTime.Now.ToString());
+				PlayerPrefs.SetString(GlobalScript.Instance.ttLastClaimDataName + packageId, GlobalScript.Instance.timeTrialLastGiftClaimedDate[packageId].ToString("s"));
+				PlayerPrefs.SetString(GlobalScript.Instance.ttLastDailyClaimDataName, System.DateTime.Now.ToString("s"));
 			}
 
 			GlobalScript.Instance.timeTrialDailyGiftClaimed = true;
@@ -1545,7 +1546,8 @@ public class TimeTrialManager : MonoBehaviour
 
 		// counter stops at the revealed cell. The selection moves on only if that cell was the
 		// selected one, and here the colors are yellow and dark yellow instead of white and
-		// yellow.
+		// yellow. With no empty cell after it, the selection moves to the next cell that is not
+		// open, so the next letter cannot overwrite the revealed one.
 		if (selectedCellId == counter)
 		{
 			var cells = question.cells;
@@ -1559,6 +1561,15 @@ public class TimeTrialManager : MonoBehaviour
 						selectedCellId = i;
 						cells[selectedCellId].GetComponent<Image>().color = darkYellowColor;
 						break;
+					}
+				}
+				for (var i = selectedCellId + 1; i < cells.Count && selectedCellId == counter; i++)
+				{
+					if (!cells[i].GetComponent<CellScript>().isOpen)
+					{
+						cells[selectedCellId].GetComponent<Image>().color = yellowColor;
+						selectedCellId = i;
+						cells[selectedCellId].GetComponent<Image>().color = darkYellowColor;
 					}
 				}
 			}
@@ -1590,7 +1601,7 @@ public class TimeTrialManager : MonoBehaviour
 			if (GlobalScript.Instance.totalHelpSkip == 0)
 			{
 				var nextRecharge = DateTime.Now.AddHours(2);
-				PlayerPrefs.SetString(GlobalScript.Instance.helpSkipNextRechargeDataName, nextRecharge.ToString());
+				PlayerPrefs.SetString(GlobalScript.Instance.helpSkipNextRechargeDataName, nextRecharge.ToString("s"));
 				
 				var notAvailableColor = new Color(1, 1, 1, 0.5f); 
 				helpSkipText.color = helpSkipIcon.color = notAvailableColor;
@@ -1622,7 +1633,7 @@ public class TimeTrialManager : MonoBehaviour
 			{
 				// The recharge time is the next midnight, local time.
 				var nextRecharge = DateTime.Now.AddDays(1).Date;
-				PlayerPrefs.SetString(GlobalScript.Instance.helpExtendNextRechargeDataName, nextRecharge.ToString());
+				PlayerPrefs.SetString(GlobalScript.Instance.helpExtendNextRechargeDataName, nextRecharge.ToString("s"));
 			}
 
 			// Play resumes only if the offer panel is open; after a timeout the game state would

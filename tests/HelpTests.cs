@@ -31,6 +31,25 @@ public class HelpTests
             game.Wait(1);
             Assert.True(CrosswordManager.Instance.reasonPanel.transform.GetChild(0).localPosition.y > -1000);
         }
+
+        // A reveal of the selected cell with only filled cells after it moves the selection on,
+        // so the next letter does not overwrite the revealed one.
+        using (GameRun game = Play.Sarapan())
+        {
+            Question q = Play.Selected;
+            int[] closed = Enumerable.Range(0, q.cells.Count).Where(i => !q.cells[i].GetComponent<CellScript>().isOpen).ToArray();
+            string wrong = string.Concat(closed.Skip(1).Concat(closed.Take(1)).Select(i => q.answer_true[i]));
+            game.Wait(1);
+            foreach (char letter in wrong) game.Do("@\"" + letter + "\" AnswerBtnScript.OnClick");
+            game.Wait(1);
+            game.Do("@" + q.cells[closed[0]].name + " CellScript.Clicked");
+            game.Wait(0.5f);
+            game.Do("CrosswordManager.OnClick_RevealLetter", "CrosswordManager.OnClick_PayHelp");
+            game.Wait(0.5f);
+            game.Do("@\"" + wrong[0] + "\" AnswerBtnScript.OnClick");
+            Assert.Equal(q.answer_true[closed[0]].ToString(), q.cells[closed[0]].GetComponentInChildren<Text>().text);
+            Assert.Equal(wrong[0].ToString(), q.cells[closed[1]].GetComponentInChildren<Text>().text);
+        }
     }
 
     [Fact]

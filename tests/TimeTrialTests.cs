@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using System.IO;
 using System.Linq;
 using Newtonsoft.Json.Linq;
@@ -113,6 +114,40 @@ public class TimeTrialTests
                 Assert.Equal(0, GlobalScript.Instance.totalHelpSkip);
                 Assert.Equal(0, GlobalScript.Instance.totalHelpExtend);
             }
+        }
+
+        // The challenge notice's play button leaves no panel open; a reveal of the selected cell
+        // with only filled cells after it moves the selection on, so the next letter does not
+        // overwrite the revealed one.
+        using (GameRun game = Play.Home(FirstPackageDone()))
+        {
+            game.Do("ChallengeNotifPanel.OnClick_Play");
+            game.WaitForScene("SelectLevelTimeTrial");
+            game.Do("@\"Tantangan 1\" TimeTrialButton.OnClick");
+            game.WaitForScene("Time Trial");
+            game.Wait(1);
+            Question q = Current;
+            int[] closed = Enumerable.Range(0, q.cells.Count).Where(i => !q.cells[i].GetComponent<CellScript>().isOpen).ToArray();
+            string wrong = string.Concat(closed.Skip(1).Concat(closed.Take(1)).Select(i => q.answer_true[i]));
+            foreach (char letter in wrong) game.Do("@\"" + letter + "\" AnswerBtnScript.OnClick");
+            game.Wait(1);
+            q.cells[closed[0]].GetComponent<CellScript>().Clicked();
+            game.Wait(0.5f);
+            game.Do("TimeTrialManager.OnClick_PayHelp reveal");
+            game.Wait(0.5f);
+            game.Do("@\"" + wrong[0] + "\" AnswerBtnScript.OnClick");
+            Assert.Equal(q.answer_true[closed[0]].ToString(), q.cells[closed[0]].GetComponentInChildren<Text>().text);
+            Assert.Equal(wrong[0].ToString(), q.cells[closed[1]].GetComponentInChildren<Text>().text);
+
+            // A reveal that completes the answer leaves no panel open for the next question.
+            while (TimeTrialManager.Instance.score == 0)
+            {
+                game.Do("TimeTrialManager.OnClick_PayHelp reveal");
+                game.Wait(0.5f);
+            }
+            game.Wait(2);
+            Assert.NotSame(q, Current);
+            Assert.False(GlobalScript.Instance.panelActive);
         }
     }
 }
@@ -307,13 +342,25 @@ public class TimeTrialListTests
             OpenList(game);
             Assert.Equal("7", game.All<TimeTrialButton>()[0].rewardPointTexts[0].text);
 
-            PlayRound(game, 2);
-            Assert.Equal(100 - 16 + 7, GlobalScript.Instance.coinCurrent);
-            Assert.Equal(2, WardrobeManager.Instance.hats[1].effects[0].totalToday);
+            // The day of the first play, stored on a device set to German, is read back after a
+            // switch to Indonesian.
+            CultureInfo culture = CultureInfo.CurrentCulture;
+            try
+            {
+                CultureInfo.CurrentCulture = new CultureInfo("de-DE");
+                PlayRound(game, 2);
+                Assert.Equal(100 - 16 + 7, GlobalScript.Instance.coinCurrent);
+                Assert.Equal(2, WardrobeManager.Instance.hats[1].effects[0].totalToday);
 
-            game.Do("TimeTrialManager.OnClick_Back");
-            game.WaitForScene("SelectLevelTimeTrial");
-            PlayRound(game, 2);
+                game.Do("TimeTrialManager.OnClick_Back");
+                game.WaitForScene("SelectLevelTimeTrial");
+                CultureInfo.CurrentCulture = new CultureInfo("id-ID");
+                PlayRound(game, 2);
+            }
+            finally
+            {
+                CultureInfo.CurrentCulture = culture;
+            }
             Assert.Equal(100 - 32 + 7, GlobalScript.Instance.coinCurrent);
             Assert.Equal("COBA LAGI!", TimeTrialManager.Instance.headerText.text);
 
@@ -356,7 +403,7 @@ public class TimeTrialListTests
 
             game.Do("TimeTrialManager.HelpExtend");
             Assert.InRange(round.timerCounter, 39, 41);
-            Assert.Equal(DateTime.Now.AddDays(1).Date.ToString(), PlayerPrefs.GetString("ttHelpExtendLastRecharge"));
+            Assert.Equal(DateTime.Now.AddDays(1).Date.ToString("s"), PlayerPrefs.GetString("ttHelpExtendLastRecharge"));
             game.Wait(41);
             Assert.False(round.extendOfferPanelA.activeSelf);
             Assert.True(round.completePanel.activeSelf);
