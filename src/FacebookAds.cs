@@ -150,15 +150,18 @@ public class FacebookAds : MonoBehaviour {
 		rewardedVideoAd.RewardedVideoAdDidFailWithError = (delegate(string error) {
 			print("[FB Ads] RewardedVideo ad failed to load with error: " + error);
 		});
+		// The letter reveal is granted on the impression or on a click, whichever comes first, so
+		// one watched video that is also clicked reveals one letter.
+		bool isRewarded = false;
 		rewardedVideoAd.RewardedVideoAdWillLogImpression = (delegate() {
 			print("[FB Ads] RewardedVideo ad logged impression.");
-			// The letter reveal is granted on the impression and again on a click, so one watched
-			// video that is also clicked reveals two letters.
-			CrosswordManager.Instance.RevealLetterFB ();
+			if (!isRewarded) CrosswordManager.Instance.RevealLetterFB ();
+			isRewarded = true;
 		});
 		rewardedVideoAd.RewardedVideoAdDidClick = (delegate() {
 			print("[FB Ads] RewardedVideo ad clicked.");
-			CrosswordManager.Instance.RevealLetterFB ();
+			if (!isRewarded) CrosswordManager.Instance.RevealLetterFB ();
+			isRewarded = true;
 		});
 		
 		// Initiate the request to load the ad.
