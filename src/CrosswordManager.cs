@@ -3,7 +3,6 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
-using System.Globalization;
 using System.IO;
 using Advertisements;
 using BestHTTP;
@@ -595,7 +594,7 @@ public class CrosswordManager : MonoBehaviour
         {
             if (q.hasBonus && !q.bonusClaimed)
             {
-                bool notFound = false;
+                bool found = false;
                 int index = 0;
                 // The bonus coin goes on the first inner cell that belongs to this question alone
                 // and is not already open. Otherwise it goes on the first cell if that qualifies,
@@ -611,13 +610,13 @@ public class CrosswordManager : MonoBehaviour
                                 continue;
                         }
 
-                        notFound = true;
+                        found = true;
                         index = i;
                         break;
                     }
                 }
 
-                if(!notFound)
+                if(!found)
                 {
                     if(q.cells[0].GetComponent<CellScript>().questionList.Count == 1 &&
                        (q.hint[0].Equals('_') || q.openText[0].Equals('_')))
@@ -629,7 +628,7 @@ public class CrosswordManager : MonoBehaviour
                         index = q.cells.Count-1;
                     }
 
-                    notFound = true;
+                    found = true;
                 }
 
                 GameObject coinObject = Instantiate(bonusCoinSoal, q.cells[index].transform, false);
@@ -1106,7 +1105,6 @@ public class CrosswordManager : MonoBehaviour
                 Image cellImage = cell.GetComponent<Image>();
                 cellImage.DOComplete(true);
 
-                Color prevColor = cell.GetComponent<Image>().color;
                 cellImage.color = Color.white;
 
                 // The pay button stays locked during the flash, so a second reveal cannot start
@@ -1270,7 +1268,6 @@ public class CrosswordManager : MonoBehaviour
 
             cell.GetComponent<CellScript>().isOpen = true;
             
-            Color prevColor = cell.GetComponent<Image>().color;
             cell.GetComponent<Image>().color = Color.white;
             cell.transform.SetAsLastSibling();
             cell.transform.DOComplete(true);
@@ -2025,10 +2022,10 @@ public class CrosswordManager : MonoBehaviour
                                                                cw.totalLontongAnswer,
                                                                totalCharToFill);
                 
-                int totalPackage = GlobalScript.Instance.categories[categoryId].package[Int32.Parse(GlobalScript.Instance.selectedPackage.package_title)].crossword.Count;
+                int crosswordCount = GlobalScript.Instance.categories[categoryId].package[Int32.Parse(GlobalScript.Instance.selectedPackage.package_title)].crossword.Count;
                 // Finishing the last crossword of a package also counts as finishing an edition,
                 // and the count is saved right away.
-                if(ttsId == totalPackage-1)
+                if(ttsId == crosswordCount-1)
                 {
                     AnalyticsManager.Instance.totalEditionCompleted++;
                     PlayerPrefs.SetInt(AnalyticsManager.Instance.prefTotalEditionCompleted, AnalyticsManager.Instance.totalEditionCompleted);
@@ -2064,12 +2061,12 @@ public class CrosswordManager : MonoBehaviour
     {
         if (cw.solvedQuestion(false) < cw.totalQuestion(false))
         {
-            Question q1         = cw.question[selectedQuestionId];
+            Question currentQuestion = cw.question[selectedQuestionId];
             bool     intersectQuestionNotSolved = false;
 
-            if (q1.intersectQuestion.Count > 0)
+            if (currentQuestion.intersectQuestion.Count > 0)
             {
-                foreach (int id in q1.intersectQuestion)
+                foreach (int id in currentQuestion.intersectQuestion)
                 {
                     if (!cw.question[id].isSolved && cw.question[id].is_preload == "N")
                     {
@@ -2091,9 +2088,9 @@ public class CrosswordManager : MonoBehaviour
 
                     if(q.intersectQuestion.Count > 0 && q.is_preload == "N" && !q.isSolved)
                     {
-                        foreach(int id3 in cw.question[i].intersectQuestion)
+                        foreach(int id in cw.question[i].intersectQuestion)
                         {
-                            if(cw.question[id3].isSolved || cw.question[id3].is_preload == "Y")
+                            if(cw.question[id].isSolved || cw.question[id].is_preload == "Y")
                             {
                                 prevQuestionId     = selectedQuestionId;
                                 cw.selectedQuestion = selectedQuestionId     = i;
@@ -2149,8 +2146,8 @@ public class CrosswordManager : MonoBehaviour
                                                                cw.totalLontongAnswer,
                                                                totalCharToFill);
                                                                
-                int totalPackage = GlobalScript.Instance.categories[categoryId].package[Int32.Parse(GlobalScript.Instance.selectedPackage.package_title)].crossword.Count;
-                if(ttsId == totalPackage-1)
+                int crosswordCount = GlobalScript.Instance.categories[categoryId].package[Int32.Parse(GlobalScript.Instance.selectedPackage.package_title)].crossword.Count;
+                if(ttsId == crosswordCount-1)
                 {
                     AnalyticsManager.Instance.totalEditionCompleted++;
                     PlayerPrefs.SetInt(AnalyticsManager.Instance.prefTotalEditionCompleted, AnalyticsManager.Instance.totalEditionCompleted);
@@ -2211,8 +2208,8 @@ public class CrosswordManager : MonoBehaviour
                                                                cw.totalLontongAnswer,
                                                                totalCharToFill);
 
-                int totalPackage = GlobalScript.Instance.categories[categoryId].package[Int32.Parse(GlobalScript.Instance.selectedPackage.package_title)].crossword.Count;
-                if(ttsId == totalPackage-1)
+                int crosswordCount = GlobalScript.Instance.categories[categoryId].package[Int32.Parse(GlobalScript.Instance.selectedPackage.package_title)].crossword.Count;
+                if(ttsId == crosswordCount-1)
                 {
                     AnalyticsManager.Instance.totalEditionCompleted++;
                     PlayerPrefs.SetInt(AnalyticsManager.Instance.prefTotalEditionCompleted, AnalyticsManager.Instance.totalEditionCompleted);
@@ -2674,7 +2671,6 @@ public class CrosswordManager : MonoBehaviour
             j++;
         }
 
-        TextInfo myTI          = new CultureInfo("en-US", false).TextInfo;
         question.question_text = question.question_text.ToSentenceCase();
 
         questionText.text = question.question_text;
@@ -2761,11 +2757,11 @@ public class CrosswordManager : MonoBehaviour
                     case "completePanel":
                         GlobalScript.Instance.panelActive = false;
                         int crosswordIdLocal = GlobalScript.Instance.crosswordId;
-                        int totalLocalPackage =
+                        int crosswordCount =
                         GlobalScript.Instance.categories[categoryId].package[packageId].crossword.Count;
                         // Leaving after the last crossword of a package sets the rating prompt
                         // flag before loading the level menu.
-                        if(crosswordIdLocal >= totalLocalPackage-1)
+                        if(crosswordIdLocal >= crosswordCount-1)
                         {
                             GlobalScript.Instance.showRate = true;
                         }
