@@ -238,8 +238,8 @@ public class TimeTrialManager : MonoBehaviour
 		gameState = GameState.play;
 		helpSkipText.text = GlobalScript.Instance.totalHelpSkip.ToString();
 		var notAvailableColor = new Color(1, 1, 1, 0.5f);
-		var s = GlobalScript.Instance.totalHelpSkip > 0 ? Color.white : notAvailableColor;
-		helpSkipText.color = helpSkipIcon.color = s;
+		var skipColor = GlobalScript.Instance.totalHelpSkip > 0 ? Color.white : notAvailableColor;
+		helpSkipText.color = helpSkipIcon.color = skipColor;
 		helpExtendText.text = GlobalScript.Instance.totalHelpExtend.ToString();
 
 		AnalyticsManager.Instance.LogTimeTrialSkipUsage(ttEvent.isSpecial ? -99 : ttEvent.id, "play");
@@ -539,12 +539,12 @@ public class TimeTrialManager : MonoBehaviour
 		var layout = answerPanel.gameObject.GetComponent<GridLayoutGroup>();
 		var panjang = answerPanel.GetComponent<RectTransform>().sizeDelta.x;
 
-		var testString = questions [qId].answerChars;
+		var answerChars = questions [qId].answerChars;
 		var counter = 0;
 		var delay = 0f;
 
 		// More than six letters are split into two constraint groups on the grid.
-		if (testString.Length > 6)
+		if (answerChars.Length > 6)
 		{
 			layout.constraintCount = 2;
 		}
@@ -553,7 +553,7 @@ public class TimeTrialManager : MonoBehaviour
 			layout.constraintCount = 1;
 		}
 
-		foreach (var c in testString)
+		foreach (var c in answerChars)
 		{
 			var button = Instantiate(answerButton, answerPanel, false);
 			button.gameObject.GetComponentInChildren<Text>().text = c.ToString();
@@ -598,13 +598,13 @@ public class TimeTrialManager : MonoBehaviour
 	public string RandomAnswer (Question q)
 	{
 		var straight = q.answer_straight;
-		var True = q.answer_true;
+		var trueAnswer = q.answer_true;
 
-		for (var i = 0; i < True.Length; i++)
+		for (var i = 0; i < trueAnswer.Length; i++)
 		{
 			for (var j = 0; j < straight.Length; j++)
 			{
-				if (straight [j] == True [i])
+				if (straight [j] == trueAnswer [i])
 				{
 					// Removes only the first match, so repeated letters are used up one at a time.
 					straight = straight.Remove (j, 1);
@@ -613,7 +613,7 @@ public class TimeTrialManager : MonoBehaviour
 			}
 		}
 
-		var total = (straight + True).ToCharArray ();
+		var total = (straight + trueAnswer).ToCharArray ();
 
 		for (var i = 0; i < total.Length; i++)
 		{
@@ -702,17 +702,17 @@ public class TimeTrialManager : MonoBehaviour
 	{
 		print("hapus gan");
 		var cellText = cell.GetComponentInChildren<Text> ();
-		var cellCell = cell.GetComponent<CellScript> ();
+		var cellScript = cell.GetComponent<CellScript> ();
 
-		if (cellCell.answerBtn != null)
+		if (cellScript.answerBtn != null)
 		{
-			var answerBtn = cellCell.answerBtn.GetComponent<AnswerBtnScript> ();
+			var answerBtn = cellScript.answerBtn.GetComponent<AnswerBtnScript> ();
 			answerBtn.UnselectButton ();
 		}
 		
 		print("fill false");
-		cellCell.isFilled = false;
-		if (!cellCell.isOpen)
+		cellScript.isFilled = false;
+		if (!cellScript.isOpen)
 		{
 			print("hapus text");
 			// The text is cleared when the shrink animation finishes, not straight away. Until
@@ -724,13 +724,13 @@ public class TimeTrialManager : MonoBehaviour
 			});
 		}
 
-		cellCell.isFilled = false;;
-		cellCell.answerBtn = null;		
+		cellScript.isFilled = false;
+		cellScript.answerBtn = null;		
 		var cells = questions [currentQuestionId].cells;
-		if (cellCell.id < selectedCellId)
+		if (cellScript.id < selectedCellId)
 		{
 			cells [selectedCellId].GetComponent<Image> ().color = Color.white;		
-			selectedCellId = cellCell.id;
+			selectedCellId = cellScript.id;
 			cells [selectedCellId].GetComponent<Image> ().color = yellowColor;
 		}
 	}
