@@ -268,15 +268,15 @@ public class GlobalScript : MonoBehaviour
             // Example: 3600 seconds left when the app was closed and 1000 seconds away gives 2600
             // seconds remaining; 5000 seconds away gives a negative result, which is clamped to 0
             // below.
-            float expr = lastRechargeTimer - result;
+            float remaining = lastRechargeTimer - result;
 
-            if (expr < 0)
+            if (remaining < 0)
             {
                 rechargeTimer = 0;
             }
             else
             {
-                rechargeTimer = expr;
+                rechargeTimer = remaining;
             }
         }
         else
@@ -450,11 +450,11 @@ public class GlobalScript : MonoBehaviour
 
                 foreach (Category c in categories)
                 {
-                    foreach (Package t in c.package)
+                    foreach (Package p in c.package)
                     {
-                        foreach (Crossword u in t.crossword)
+                        foreach (Crossword cw in p.crossword)
                         {
-                            foreach (Question q in u.question)
+                            foreach (Question q in cw.question)
                             {
                                 // Question text is sentence-cased on each normal load; the
                                 // migration path does not apply this step.
@@ -834,8 +834,7 @@ public class GlobalScript : MonoBehaviour
                 specialTimeTrialEvents[i].checkPointCategoryId = 0;
             }
         }
-        string t = JsonConvert.SerializeObject(GlobalScript.Instance.specialTimeTrialEvents);
-        PlayerPrefs.SetString(GlobalScript.Instance.timeTrialSpecialDataName, t);
+        PlayerPrefs.SetString(GlobalScript.Instance.timeTrialSpecialDataName, JsonConvert.SerializeObject(GlobalScript.Instance.specialTimeTrialEvents));
 
         // Daily resets for regular events: rewards unclaimed, ad refresh cleared and refresh cost
         // set back to 10 once the day has changed since each stored date.
@@ -1028,18 +1027,15 @@ public class GlobalScript : MonoBehaviour
     void GetDataFromResources (string path)
     {
         TextAsset loadCategories = (TextAsset)Resources.Load(path, typeof(TextAsset));
-        bool isData;
 
         if (loadCategories.text.Contains("\"data\":"))
         {
-            isData = true;
             JObject jsonContent = JObject.Parse(loadCategories.text);
             categories = JsonConvert.DeserializeObject<List<Category>>(jsonContent["data"]["category"].ToString());
             PlayerPrefs.SetString(dataName, jsonContent["data"]["category"].ToString());
         }
         else
         {
-            isData = false;
             categories = JsonConvert.DeserializeObject<List<Category>>(loadCategories.text);
             PlayerPrefs.SetString(dataName, loadCategories.text);
         }
@@ -1053,17 +1049,14 @@ public class GlobalScript : MonoBehaviour
     void GetDataUpdateFromResources (string path)
     {
         TextAsset loadCategories = (TextAsset)Resources.Load(path, typeof(TextAsset));
-        bool isData;
 
         if (loadCategories.text.Contains("\"data\":"))
         {
-            isData = true;
             JObject jsonContent = JObject.Parse(loadCategories.text);
             categoriesUpdate = JsonConvert.DeserializeObject<List<Category>>(jsonContent["data"]["category"].ToString());
         }
         else
         {
-            isData = false;
             categoriesUpdate = JsonConvert.DeserializeObject<List<Category>>(loadCategories.text);
         }
 
@@ -1087,7 +1080,7 @@ public class GlobalScript : MonoBehaviour
             {
                 for (int p = 0; p < categoriesUpdate[c].package.Count; p++)
                 {
-                    int totalSolvedCrossword = 0;
+                    int totalSolvedQuestion = 0;
                     int totalQuestion = 0;
 
                     for (int cr = 0; cr < categoriesUpdate[c].package[p].crossword.Count; cr++)
@@ -1121,13 +1114,13 @@ public class GlobalScript : MonoBehaviour
                             }
                         }
 
-                        totalSolvedCrossword += categoriesUpdate[c].package[p].crossword[cr].solvedQuestion(false);
+                        totalSolvedQuestion += categoriesUpdate[c].package[p].crossword[cr].solvedQuestion(false);
                         totalQuestion += categoriesUpdate[c].package[p].crossword[cr].totalQuestion(false);
                     }
                     // Progress is a whole percentage of solved questions in the package, e.g. 7
                     // solved of 20 gives RoundToInt(35.0) = 35. A package with zero questions
                     // divides zero by zero in floats, giving NaN before rounding.
-                    categoriesUpdate[c].package[p].progress = Mathf.RoundToInt((float)totalSolvedCrossword / (float)totalQuestion * 100);
+                    categoriesUpdate[c].package[p].progress = Mathf.RoundToInt((float)totalSolvedQuestion / totalQuestion * 100);
                 }
             }
             else
@@ -1148,17 +1141,17 @@ public class GlobalScript : MonoBehaviour
         // Package flags are carried over by flat position across all categories, not by id, so
         // packages must keep their order between data versions for unlock and gold gift state to
         // land on the right package.
-        int pInd = 0;
+        int packageIndex = 0;
 
         foreach (Category c in categoriesUpdate)
         {
             foreach (Package p in c.package)
             {
-                if (pInd < packages.Count)
+                if (packageIndex < packages.Count)
                 {
-                    p.isOpen = packages[pInd].isOpen;
-                    p.goldGiftClaimed = packages[pInd].goldGiftClaimed;
-                    pInd++;
+                    p.isOpen = packages[packageIndex].isOpen;
+                    p.goldGiftClaimed = packages[packageIndex].goldGiftClaimed;
+                    packageIndex++;
                 }
             }
         }
@@ -1195,8 +1188,8 @@ public class GlobalScript : MonoBehaviour
     /// </summary>
     public Crossword GetCrosswordById (int id)
     {
-        string serializedCrossword = "cr" + id;
-        string crossword = PlayerPrefs.GetString(serializedCrossword);
+        string crosswordKey = "cr" + id;
+        string crossword = PlayerPrefs.GetString(crosswordKey);
         print("get crossword by id " + id + "-->" + crossword);
         return JsonConvert.DeserializeObject<Crossword>(crossword);
     }
