@@ -61,19 +61,16 @@ public class LevelManager : MonoBehaviour
 			// Crosswords with no questions yet are loaded from Resources at
 			// crosswords/category{c}/package{p}/tts{index}.
 			if (crossword.question == null || crossword.question.Count == 0) {
-				string serializedData = "crosswords/category" + categoryId + "/package" + packageId + "/tts" + id;
+				string path = "crosswords/category" + categoryId + "/package" + packageId + "/tts" + id;
 
-				TextAsset txt = (TextAsset)Resources.Load (serializedData, typeof(TextAsset));
-				bool newType;
+				TextAsset txt = (TextAsset)Resources.Load (path, typeof(TextAsset));
 				Crossword newCrossword = new Crossword ();
 				// Two file formats are accepted. In one the crossword is wrapped in a "data"
 				// object, and in the other the file is the crossword itself.
 				if (txt.text.Contains ("\"data\":")) {
-					newType = true;
-					JObject listUsers = JObject.Parse (txt.text);
-					newCrossword = JsonConvert.DeserializeObject<Crossword> ((listUsers ["data"]).ToString ());
+					JObject jsonContent = JObject.Parse (txt.text);
+					newCrossword = JsonConvert.DeserializeObject<Crossword> ((jsonContent ["data"]).ToString ());
 				}else{
-					newType = false;
 					newCrossword = JsonConvert.DeserializeObject<Crossword> (txt.text);
 				}
 				package.crossword [id] = newCrossword;
@@ -84,7 +81,7 @@ public class LevelManager : MonoBehaviour
 		}
 
 		package.progress = Mathf.RoundToInt ((float)progress / progressTotal * 100);
-		timeTrialOpen = package.progress >= 100 ? true : false;
+		timeTrialOpen = package.progress >= 100;
 		if (package.progress > 0) {
 			DOTween.To (() => {
 				return progressValue;
@@ -192,7 +189,6 @@ public class LevelManager : MonoBehaviour
 
 			if (i < crosswords.Count) {
 				LevelButton lb = Instantiate (levelButton, panelLevel, false);
-				Vector3 pos = lb.transform.position;
 
 				int solvedQuestion = crosswords [i].solvedQuestion(false);
 				int totalQuestion = crosswords [i].totalQuestion(false);
@@ -219,7 +215,7 @@ public class LevelManager : MonoBehaviour
 				lb.solvedQuestion = solvedQuestion;
 				lb.totalQuestion = totalQuestion;
 
-				float progress = (float)solvedQuestion / (float)totalQuestion;
+				float progress = (float)solvedQuestion / totalQuestion;
 				Image progressBar = lb.progressBar;
 				progressBar.fillAmount = 0;
 				// i is copied into a local so the OnComplete closure keeps this level's index.
