@@ -109,12 +109,12 @@ public class CategoryManager : MonoBehaviour
         int categoryProgress = 0;
         foreach (var category in categories)
         {
-            int xword = 0;
+            int packageIndex = 0;
             int newPackage = 0;
             foreach (var package in category.package)
             {
-                package.package_title = xword.ToString();
-                xword++;
+                package.package_title = packageIndex.ToString();
+                packageIndex++;
 
                 // iEvent counts event packages in list order, so eventGiftOpen and
                 // eventPackageStartTime must have at least one entry per event package in that
@@ -183,10 +183,10 @@ public class CategoryManager : MonoBehaviour
             // appear in the event section instead.
             if (newPackage > 0)
             {
-                PackageManager cto = Instantiate(categoryObject, transform, false);
-                cto.textTitle.text = category.category_title;
-                cto.id = i;
-                cto.GenerateContent(category.package,i);
+                PackageManager categorySection = Instantiate(categoryObject, transform, false);
+                categorySection.textTitle.text = category.category_title;
+                categorySection.id = i;
+                categorySection.GenerateContent(category.package,i);
             }
 
             i++;
@@ -194,16 +194,16 @@ public class CategoryManager : MonoBehaviour
 
         if (GlobalScript.Instance.eventAvailable)
         {
-            PackageManager eto = Instantiate(eventObject, transform, false);
-            eto.gameObject.SetActive(true);
+            PackageManager eventSection = Instantiate(eventObject, transform, false);
+            eventSection.gameObject.SetActive(true);
             // The event section is placed at the top, and comingSoon is moved below to stay last.
-            eto.transform.SetAsFirstSibling();
-            eto.textTitle.text = "Hidangan Spesial";
-            eventTitleText = eto.textTitle;
-            eventTimerText = eto.textTimer;
-            eto.id = i;
-            eto.isEvent = true;
-            eto.GenerateContent(GlobalScript.Instance.eventPackages, i);
+            eventSection.transform.SetAsFirstSibling();
+            eventSection.textTitle.text = "Hidangan Spesial";
+            eventTitleText = eventSection.textTitle;
+            eventTimerText = eventSection.textTimer;
+            eventSection.id = i;
+            eventSection.isEvent = true;
+            eventSection.GenerateContent(GlobalScript.Instance.eventPackages, i);
         }
 
         comingSoon.transform.SetAsLastSibling();

@@ -197,7 +197,7 @@ public class IapManager : MonoBehaviour
         }
 
         print("beli IAP " + IAPButton.IAPButtonStoreManager.Instance.GetProduct(iapButton.productId).metadata.localizedPrice);
-        int valueEve = (int)IAPButton.IAPButtonStoreManager.Instance.GetProduct(iapButton.productId).metadata.localizedPrice;
-        if (valueEve >= 3000) { AnalyticsManager.Instance.LogBuyIAP(item, valueEve); }
+        int price = (int)IAPButton.IAPButtonStoreManager.Instance.GetProduct(iapButton.productId).metadata.localizedPrice;
+        if (price >= 3000) { AnalyticsManager.Instance.LogBuyIAP(item, price); }
 	}
 }

@@ -247,7 +247,7 @@ public class TimeTrialLevelManager : MonoBehaviour
             // Open by default; any package up to the checkpoint with progress below 100 locks it.
             ttButton.isOpen = true;
             bool outTheLoop = false;
-            int temp = 0;
+            int categoryIndex = 0;
 
             // Relies on package ids ascending across categories in order; the first package past
             // the checkpoint ends both loops.
@@ -263,10 +263,10 @@ public class TimeTrialLevelManager : MonoBehaviour
                         }
 
                         // Corrects the stored category index to the one that actually contains the
-                        // checkpoint package; temp counts categories.
-                        if (p.package_id == tt.checkPointPackageId && tt.checkPointCategoryId != temp)
+                        // checkpoint package.
+                        if (p.package_id == tt.checkPointPackageId && tt.checkPointCategoryId != categoryIndex)
                         {
-                            tt.checkPointCategoryId = temp;
+                            tt.checkPointCategoryId = categoryIndex;
                         }
                     }
                     else
@@ -276,7 +276,7 @@ public class TimeTrialLevelManager : MonoBehaviour
                     }
                 }
 
-                temp++;
+                categoryIndex++;
 
                 if (outTheLoop)
                 {

@@ -955,7 +955,7 @@ public class WardrobeManager : MonoBehaviour
     /// </summary>
     public void SetScrollPos(int id, int total)
     {
-        scrollPos = (float)id / (float)total;
+        scrollPos = (float)id / total;
         scrollRect.horizontalNormalizedPosition = scrollPos;
     }
 
