@@ -112,12 +112,12 @@ public class RewardPanel : MonoBehaviour {
 		case (int)RewardType.timetrial:
 			{
 				rewardMerdeka.SetActive (false);
-				// Event 11 also hands out a bonus item; packageId 0 uses currency sprite 6, any
-				// other package uses sprite 7.
+				// Event 11 also hands out a bonus item: the bendera for packageId 0, the garuda for any
+				// other package.
 				if (GlobalScript.Instance.eventId == 11)
 				{
 					rewardMerdeka.SetActive (true);
-					rewardMerdekaIcon.sprite = GlobalScript.Instance.packageId == 0 ? GlobalScript.Instance.currencySprites [6] : GlobalScript.Instance.currencySprites [7];
+					rewardMerdekaIcon.sprite = GlobalScript.Instance.packageId == 0 ? GlobalScript.Instance.currencySprites [(int)Currency.bendera] : GlobalScript.Instance.currencySprites [(int)Currency.garuda];
 				}
 				break;
 			}

@@ -662,9 +662,9 @@ public static class Scenes
         {
             reward.rewardPanel[i] = Panel("rewardPanel " + (RewardPanel.RewardType)i, reward.transform);
         }
-        Label("title", Content(reward.rewardPanel[0]), "Terima kasih sudah ikut beta! Terima 30 lontong");
-        reward.rewardText = Label("rewardText", Content(reward.rewardPanel[2]));
-        reward.rewardCoinText = Label("rewardCoinText", Content(reward.rewardPanel[2]));
+        Label("title", Content(reward.rewardPanel[(int)RewardPanel.RewardType.beta]), "Terima kasih sudah ikut beta! Terima 30 lontong");
+        reward.rewardText = Label("rewardText", Content(reward.rewardPanel[(int)RewardPanel.RewardType.lebaran]));
+        reward.rewardCoinText = Label("rewardCoinText", Content(reward.rewardPanel[(int)RewardPanel.RewardType.lebaran]));
         reward.coinReward = new[] { 30, 20, 50, 50, 50 };
         reward.coinObject = Hidden("coinObject", reward.transform);
         reward.solmeLioSpineAnimation = Character("solmeLio", reward.transform).GetComponent<SkeletonAnimation>();
