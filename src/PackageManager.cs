@@ -105,7 +105,7 @@ public class PackageManager : MonoBehaviour
 			if (pId < 3) { 
 				if (!isEvent || !GlobalScript.Instance.eventAvailable) {
 					for (int i = pId; i < 3; i++) {
-						GameObject pb = Instantiate (
+						Instantiate (
 							packageButtonDummy, 
 							panelPackage, false);
 					}

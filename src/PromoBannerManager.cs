@@ -77,7 +77,7 @@ public class PromoBannerManager : MonoBehaviour
     {
         for (int i = 0; i < hsn.ChildObjects.Length; i++)
         {
-            Toggle t = Instantiate(toggle, pagination, false);
+            Instantiate(toggle, pagination, false);
         }
 
         hsn.Pagination = pagination.gameObject;

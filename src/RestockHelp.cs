@@ -287,16 +287,16 @@ public class RestockHelp : MonoBehaviour{
         print ("check ads ready");
         if (Advertisement.IsReady("rewardedVideo")) {
             print ("ads is ready");
-            ShowOptions SOpt = new ShowOptions {resultCallback = HandleShowResult};
-            Advertisement.Show("rewardedVideo", SOpt);
+            ShowOptions options = new ShowOptions {resultCallback = HandleShowResult};
+            Advertisement.Show("rewardedVideo", options);
             print ("show ads");
             videoAdButton.GetComponent<Button>().interactable = true;
         }else if(GoogleMobileAdsScript.Instance != null && GoogleMobileAdsScript.Instance.rewardBasedVideo.IsLoaded()){
             videoAdButton.GetComponent<Button>().interactable = true;
             GoogleMobileAdsScript.Instance.ShowRewardedVideo(adsRequestType);
         }else if(Advertisement.IsReady()){
-            ShowOptions SOpt = new ShowOptions {resultCallback = HandleShowResult};
-            Advertisement.Show(SOpt);
+            ShowOptions options = new ShowOptions {resultCallback = HandleShowResult};
+            Advertisement.Show(options);
             videoAdButton.GetComponent<Button>().interactable = true;
         }else if(GoogleMobileAdsScript.Instance.interstitialVideo.IsLoaded()){
             videoAdButton.GetComponent<Button>().interactable = true;
