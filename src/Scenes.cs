@@ -10,7 +10,7 @@ using Utility;
 
 /// <summary>
 /// The build's scene table: for each scene its build index, its name and its root objects with
-/// the inspector values the jobs need. Fields left null here get the host's blank placeholders.
+/// the inspector values the game needs. Fields left null here get the host's blank placeholders.
 /// </summary>
 public static class Scenes
 {
