@@ -57,7 +57,7 @@ public class PackagePanel : MonoBehaviour {
 	public void ClosePanel () {
 		packagePanel.GetComponent<Image>().DOComplete();
 		packagePanel.GetComponent<Image>().DOFade(0f, 0.2f);
-		packagePanel.transform.GetChild(0).DOComplete(true);        
+		packagePanel.transform.GetChild(0).DOComplete();        
         Vector3 pos = packagePanel.transform.GetChild(0).localPosition;
         float currentAlpha = packagePanel.GetComponent<Image>().color.a;
 		packagePanel.transform.GetChild(0).DOLocalMoveY(-1280f, 0.2f).SetEase(Ease.InBack).SetDelay(0f).OnComplete(() => {

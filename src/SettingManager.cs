@@ -180,7 +180,7 @@ public class SettingManager : MonoBehaviour
     {
         settingPanel.GetComponent<Image>().DOComplete();
         settingPanel.GetComponent<Image>().DOFade(0f, 0.2f);
-        settingPanel.transform.GetChild(0).DOComplete(true);
+        settingPanel.transform.GetChild(0).DOComplete();
         // Saves the resting position and alpha, once a slide still running has finished, so the
         // panel can be reset after the slide-out and reopen correctly.
         var pos = settingPanel.transform.GetChild(0).localPosition;
