@@ -53,16 +53,7 @@ namespace GoogleMobileAds.Api
 
     public class AdSize
     {
-        public static readonly AdSize Banner = new AdSize(320, 50);
-
-        public int Width { get; }
-        public int Height { get; }
-
-        public AdSize(int width, int height)
-        {
-            Width = width;
-            Height = height;
-        }
+        public static readonly AdSize Banner = new AdSize();
     }
 
     public enum AdPosition

@@ -8,11 +8,6 @@ namespace UnityEngine.SceneManagement
     {
         public string name;
         public int buildIndex;
-
-        public bool IsValid()
-        {
-            return name != null;
-        }
     }
 
     public static class SceneManager
